@@ -1,8 +1,6 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using Meige;
-using DungeonDefine;
 
 /**
  * デバッグシーン専用、メインプログラム
@@ -127,7 +125,7 @@ public class DebugSelvoliaMain : BaseMonoBehaviour {
 		{
 			// Counts down from systemTime seconds since the button press. With 4 seconds elapsed
 			// it shows 00:00:06, and it clamps at 00:00:00 once 10 or more have passed.
-			long diffSec = AppUtil.GetDiffTimeInSystemTime( m_ticks );
+			long diffSec = AppUtil.GetDiffTimeInSystemTime( m_ticks, AppUtil.GetNowSystemTime() );
 			double showSecTime = 0.0f;
 			
 			//残り秒数より、システム時刻の方が大きい場合.

@@ -265,8 +265,8 @@ public class DungeonBattleMain : BaseMonoBehaviour
 		m_dungeonMenu.SetValidReaction(false);
 		m_enemy = i_enemyData;
 		m_bBattleTurnLimit = false;
-		m_dungeonMenu.SetVisibleIconButtonAll(i_is: false);
-		m_uiDungeon.SetActiveMiniMap(i_active: false);
+		m_dungeonMenu.SetVisibleIconButtonAll(i_bVisible: false);
+		m_uiDungeon.SetActiveMiniMap(i_flag: false);
 		m_uiBattle.SetVisibleUiBattleRoot(true);
 		m_uiBattle.InitializeUiBattle();
 		m_enemy.Map3dObj.SetActive(value: false);
@@ -296,10 +296,10 @@ public class DungeonBattleMain : BaseMonoBehaviour
 		// Abnormal state ids are 1-based, hence i + 1.
 		for (int i = 0; i < AppDefine.ABNORMAL_STATE_ID_NUM; i++)
 		{
-			m_abnormalManager.StopEmitter(i + 1, i_is: false);
+			m_abnormalManager.StopEmitter(i + 1, i_bClear: false);
 		}
 		m_uiBattle.ResetSlidePlayerDeck();
-		m_uiBattle.SetVisibleUiBattleRoot(i_is: false);
+		m_uiBattle.SetVisibleUiBattleRoot(i_bVisible: false);
 		m_enemy.IsDead = true;
 		m_enemy.Map3dObj.SetActive(value: false);
 		m_enemy.Map2dObj.SetActive(value: false);
@@ -308,10 +308,10 @@ public class DungeonBattleMain : BaseMonoBehaviour
 		if (!DungeonUtil.IsFirstTutorialDungeon())
 		{
 			m_dungeonMenu.SetValidReaction(true);
-			m_dungeonMenu.SetVisibleIconButtonAll(i_is: true);
+			m_dungeonMenu.SetVisibleIconButtonAll(i_bVisible: true);
 		}
 		m_dungeonMenu.PlayHpAlert();
-		m_uiDungeon.SetActiveMiniMap(i_active: true);
+		m_uiDungeon.SetActiveMiniMap(i_flag: true);
 		m_battleDataManager.ClearAll();
 		SoundUtil.RequestDungeonBgm();
 	}
@@ -360,7 +360,7 @@ public class DungeonBattleMain : BaseMonoBehaviour
 		if (!m_uiBattle.GetFadeAnim().IsPlaying())
 		{
 			m_enemy.Map3dObj.SetActive(value: false);
-			m_uiBattle.SetVisibleUiBattleRoot(i_is: true);
+			m_uiBattle.SetVisibleUiBattleRoot(i_bVisible: true);
 			SetBattleState(eBattleState.BATTLE_SETUP);
 		}
 	}
@@ -370,8 +370,8 @@ public class DungeonBattleMain : BaseMonoBehaviour
 		// A fresh fight always draws a new hidden enemy deck. Only the resume path keeps a saved
 		// one.
 		m_battleDataManager.GenerateEnemyDeck(m_enemy);
-		m_dungeonMenu.SetVisibleIconButtonAll(i_is: false);
-		m_uiDungeon.SetActiveMiniMap(i_active: false);
+		m_dungeonMenu.SetVisibleIconButtonAll(i_bVisible: false);
+		m_uiDungeon.SetActiveMiniMap(i_flag: false);
 		m_uiBattle.SetupUiBattle(m_enemy, m_battleDataManager);
 		m_abnormalManager.SetupBattle();
 		// When the enemy strikes first, player input is hidden before the fight becomes visible.
@@ -562,8 +562,8 @@ public class DungeonBattleMain : BaseMonoBehaviour
 	{
 		if (!m_uiBattle.IsPlayingSlidePlayerDeck())
 		{
-			m_uiBattle.EnablePlayerDeckButtonList(i_enable: true);
-			m_uiBattle.SetValidReactionEnemyDeckButtonList(i_valid: true);
+			m_uiBattle.EnablePlayerDeckButtonList(i_bEnable: true);
+			m_uiBattle.SetValidReactionEnemyDeckButtonList(i_bEnable: true);
 			int count = m_battleDataManager.GetUserDeck().Count;
 			m_uiBattle.PlayAnimTargetRuneFrame(count);
 			bool flag = CheckEnabledFeverButton();
@@ -580,7 +580,7 @@ public class DungeonBattleMain : BaseMonoBehaviour
 			if (DungeonPlayerUtil.CheckAbnormal())
 			{
 				m_abnormalManager.PlayFilter();
-				m_abnormalManager.SetVisibleTextExpAll(i_is: true);
+				m_abnormalManager.SetVisibleTextExpAll(i_bVisible: true);
 			}
 			m_updatePlayer = UpdatePlayerTurnAct;
 		}
@@ -667,17 +667,17 @@ public class DungeonBattleMain : BaseMonoBehaviour
 			// placing one.
 			if (itemInfo.HaveNum == 0)
 			{
-				m_uiBattle.EnablePlayerDeckButtonList(i_enable: false);
-				m_uiBattle.SetValidReactionEnemyDeckButtonList(i_valid: false);
-				m_uiBattle.SetFeverButton(i_is: false);
-				m_uiBattle.GetUiBattleHistory().SetValidScroll(i_valid: false);
+				m_uiBattle.EnablePlayerDeckButtonList(i_bEnable: false);
+				m_uiBattle.SetValidReactionEnemyDeckButtonList(i_bEnable: false);
+				m_uiBattle.SetFeverButton(i_bVisible: false);
+				m_uiBattle.GetUiBattleHistory().SetValidScroll(i_bScroll: false);
 				OpenDialogWindowRuneAddConfirm();
 				m_updatePlayer = UpdatePlayerTurnRuneAddConfirm;
 				break;
 			}
 			if (feverButtonObj.activeSelf)
 			{
-				m_uiBattle.SetFeverButton(i_is: false);
+				m_uiBattle.SetFeverButton(i_bVisible: false);
 				m_uiBattle.PlayAnimSelectRune();
 			}
 			m_battleDataManager.SetUserDeck(m_selectRuneIndex);
@@ -713,11 +713,11 @@ public class DungeonBattleMain : BaseMonoBehaviour
 	private void SetupInputAfter()
 	{
 		m_uiBattle.PlayAnimSlidePlayerDeckDown();
-		m_uiBattle.EnablePlayerDeckButtonList(i_enable: false);
-		m_uiBattle.SetValidReactionEnemyDeckButtonList(i_valid: false);
-		m_uiBattle.SetFeverButton(i_is: false);
+		m_uiBattle.EnablePlayerDeckButtonList(i_bEnable: false);
+		m_uiBattle.SetValidReactionEnemyDeckButtonList(i_bEnable: false);
+		m_uiBattle.SetFeverButton(i_bVisible: false);
 		m_uiBattle.StopAnimSelectRune();
-		m_abnormalManager.SetVisibleTextExpAll(i_is: false);
+		m_abnormalManager.SetVisibleTextExpAll(i_bVisible: false);
 	}
 
 	/// <summary>
@@ -865,11 +865,11 @@ public class DungeonBattleMain : BaseMonoBehaviour
 			{
 				DialogWindowUtil.CloseWindow();
 				ga.SingletonMono<ga.InputManager>.instance.inputData.clear();
-				m_uiBattle.EnablePlayerDeckButtonList(i_enable: true);
-				m_uiBattle.SetValidReactionEnemyDeckButtonList(i_valid: true);
+				m_uiBattle.EnablePlayerDeckButtonList(i_bEnable: true);
+				m_uiBattle.SetValidReactionEnemyDeckButtonList(i_bEnable: true);
 				bool flag = CheckEnabledFeverButton();
 				m_uiBattle.SetFeverButton(flag);
-				m_uiBattle.GetUiBattleHistory().SetValidScroll(i_valid: true);
+				m_uiBattle.GetUiBattleHistory().SetValidScroll(i_bScroll: true);
 				m_updatePlayer = UpdatePlayerTurnAct;
 			}
 			else
@@ -889,8 +889,8 @@ public class DungeonBattleMain : BaseMonoBehaviour
 				ga.SingletonMono<UiStatusBar>.instance.PlayHpAnim(hp, userData.Hp);
 				userData.AddItemDungeon(AppUtil.GetRuneItemIdFromRuneColor(m_selectRuneIndex), DungeonDefine.BATTLE_SUPPLY_ELEMENT_NUM);
 				ga.SingletonMono<UiStatusBar>.instance.SetRuneHaveNum(userData.RuneDataArray);
-				m_uiBattle.EnablePlayerDeckButtonList(i_enable: true);
-				m_uiBattle.SetValidReactionEnemyDeckButtonList(i_valid: true);
+				m_uiBattle.EnablePlayerDeckButtonList(i_bEnable: true);
+				m_uiBattle.SetValidReactionEnemyDeckButtonList(i_bEnable: true);
 				// The fever button is re-evaluated only while no rune is placed, matching the rule
 				// in UpdatePlayerTurnInitAnimWait.
 				if (m_battleDataManager.GetUserDeck().Count == 0)
@@ -902,7 +902,7 @@ public class DungeonBattleMain : BaseMonoBehaviour
 						m_uiBattle.StopAnimSelectRune();
 					}
 				}
-				m_uiBattle.GetUiBattleHistory().SetValidScroll(i_valid: true);
+				m_uiBattle.GetUiBattleHistory().SetValidScroll(i_bScroll: true);
 				m_updatePlayer = UpdatePlayerTurnAct;
 			}
 		}
@@ -927,7 +927,7 @@ public class DungeonBattleMain : BaseMonoBehaviour
 	{
 		if (DungeonPlayerUtil.CheckAbnormal(AppDefine.ABNORMAL_STATE_ID_POISON))
 		{
-			m_abnormalManager.SetVisibleTextAction(AppDefine.ABNORMAL_STATE_ID_POISON, i_visible: true, 0);
+			m_abnormalManager.SetVisibleTextAction(AppDefine.ABNORMAL_STATE_ID_POISON, i_bVisible: true, 0);
 		}
 		m_abnormalManager.UpdateAbnormal();
 		SetBattleStep(eStep.ACTION_AFTER);
@@ -940,7 +940,7 @@ public class DungeonBattleMain : BaseMonoBehaviour
 		{
 			for (int i = 0; i < AppDefine.ABNORMAL_STATE_ID_NUM; i++)
 			{
-				m_abnormalManager.SetVisibleTextAction(i + 1, i_visible: false, 0);
+				m_abnormalManager.SetVisibleTextAction(i + 1, i_bVisible: false, 0);
 			}
 			m_turnIntervalTime = 0f;
 			m_updateAbnormal = UpdateAbnormalTurnEndInterval;
@@ -1010,7 +1010,7 @@ public class DungeonBattleMain : BaseMonoBehaviour
 			m_battleDataManager.IsPreemitiveAttack = false;
 			int num = 0;
 			int num2 = DungeonDefine.ENEMY_ACTION_ID_PREEMPTIVE_ATTACK;
-			m_uiBattle.SetVisibleEnemyAttackName(i_visible: true);
+			m_uiBattle.SetVisibleEnemyAttackName(i_flag: true);
 			m_uiBattle.SetEnemyAttackName(TextDataManager.instance.GetTextData("d_1000").m_text);
 			m_uiBattle.PlayAnimEnemyAttack(num2, num);
 			m_updateEnemy = UpdateEnemyTurnPreemptiveAttackWait;
@@ -1074,7 +1074,7 @@ public class DungeonBattleMain : BaseMonoBehaviour
 			}
 			ga.SingletonMono<UiStatusBar>.instance.PlayHpAnim(hp, userData.Hp);
 		}
-		m_uiBattle.SetVisibleEnemyAttackName(i_visible: true);
+		m_uiBattle.SetVisibleEnemyAttackName(i_flag: true);
 		m_uiBattle.SetEnemyAttackName(m_enemyAction.m_name);
 		m_uiBattle.PlayAnimEnemyAttack(m_enemyAction.m_id, i_value);
 		if (m_enemyAction.m_abnormalId > 0)
@@ -1134,7 +1134,7 @@ public class DungeonBattleMain : BaseMonoBehaviour
 		m_turnIntervalTime += Time.deltaTime;
 		if (!(m_turnIntervalTime < DungeonDefine.STATE_EFFECT_NORMAL_TIME))
 		{
-			m_abnormalManager.StopEmitter(m_enemyAction.m_abnormalId, i_is: false);
+			m_abnormalManager.StopEmitter(m_enemyAction.m_abnormalId, i_bClear: false);
 			m_updateEnemy = UpdateEnemyTurnAttackEndInterval;
 		}
 	}
@@ -1144,7 +1144,7 @@ public class DungeonBattleMain : BaseMonoBehaviour
 		m_turnIntervalTime += Time.deltaTime;
 		if (!(m_turnIntervalTime < DungeonDefine.BATTLE_TURN_INTERVAL_TIME))
 		{
-			m_uiBattle.SetVisibleEnemyAttackName(i_visible: false);
+			m_uiBattle.SetVisibleEnemyAttackName(i_flag: false);
 			if (DungeonPlayerUtil.IsDeadPlayer())
 			{
 				GoResultLose();
@@ -1156,7 +1156,7 @@ public class DungeonBattleMain : BaseMonoBehaviour
 			{
 				m_turnIntervalTime = 0f;
 				m_updateEnemy = UpdateEnemyTurnAttackEndInterval2;
-				m_abnormalManager.SetVisibleTextAction(AppDefine.ABNORMAL_STATE_ID_SLOW, i_visible: true, 0);
+				m_abnormalManager.SetVisibleTextAction(AppDefine.ABNORMAL_STATE_ID_SLOW, i_bVisible: true, 0);
 				return;
 			}
 			// The turn limit and floor turn limit are checked only after the enemy's full turn,
@@ -1183,7 +1183,7 @@ public class DungeonBattleMain : BaseMonoBehaviour
 		{
 			for (int i = 0; i < AppDefine.ABNORMAL_STATE_ID_NUM; i++)
 			{
-				m_abnormalManager.SetVisibleTextAction(i + 1, i_visible: false, 0);
+				m_abnormalManager.SetVisibleTextAction(i + 1, i_bVisible: false, 0);
 			}
 			SetBattleState(eBattleState.ENEMY_TURN);
 			m_updateEnemy = UpdateEnemyTurnInit;
@@ -1197,14 +1197,14 @@ public class DungeonBattleMain : BaseMonoBehaviour
 	private void GoResultBattleTurn()
 	{
 		DeadEnemy();
-		m_uiBattle.SetFeverButton(i_is: false);
+		m_uiBattle.SetFeverButton(i_bVisible: false);
 		m_bBattleTurnLimit = true;
 		SetBattleState(eBattleState.RESULT_IN);
 	}
 
 	private void GoResultWin()
 	{
-		m_uiBattle.SetFeverButton(i_is: false);
+		m_uiBattle.SetFeverButton(i_bVisible: false);
 		m_uiBattle.PlayAnimResultWinIn();
 		SetBattleState(eBattleState.RESULT_IN);
 		SoundUtil.StopBgm();
@@ -1214,7 +1214,7 @@ public class DungeonBattleMain : BaseMonoBehaviour
 	private void GoResultLose()
 	{
 		m_uiBattle.GetEnemyDeckRootObj().SetActive(value: false);
-		m_uiBattle.SetFeverButton(i_is: false);
+		m_uiBattle.SetFeverButton(i_bVisible: false);
 		m_uiBattle.PlayAnimResultLoseIn();
 		SetBattleState(eBattleState.RESULT_IN);
 		SoundUtil.StopBgm();
@@ -1258,7 +1258,7 @@ public class DungeonBattleMain : BaseMonoBehaviour
 	{
 		if (!m_uiBattle.IsPlaying())
 		{
-			m_uiBattle.GetUiBattleHistory().SetValidScroll(i_valid: false);
+			m_uiBattle.GetUiBattleHistory().SetValidScroll(i_bScroll: false);
 			if (m_bBattleTurnLimit)
 			{
 				OpenDialogWindowBattleTurn();
@@ -1310,7 +1310,7 @@ public class DungeonBattleMain : BaseMonoBehaviour
 			}
 			else if (DungeonUtil.IsAlertFloorTurn())
 			{
-				m_dungeonFloorTurn.SetAlert(m_is: true);
+				m_dungeonFloorTurn.SetAlert(i_flag: true);
 				m_dungeonFloorTurn.Start(DungeonFloorTurn.eType.ALERT);
 				SetBattleState(eBattleState.RESULT_TIME_ALERT);
 			}
@@ -1360,7 +1360,7 @@ public class DungeonBattleMain : BaseMonoBehaviour
 		{
 			if (DungeonUtil.IsAlertFloorTurn())
 			{
-				m_dungeonFloorTurn.SetAlert(m_is: true);
+				m_dungeonFloorTurn.SetAlert(i_flag: true);
 				m_dungeonFloorTurn.Start(DungeonFloorTurn.eType.ALERT);
 				SetBattleState(eBattleState.RESULT_TIME_ALERT);
 			}
@@ -1390,7 +1390,7 @@ public class DungeonBattleMain : BaseMonoBehaviour
 		if (!m_uiBattle.IsPlaying())
 		{
 			m_dungeonContinue.ContinueStart();
-			m_uiBattle.GetUiBattleHistory().SetValidScroll(i_valid: false);
+			m_uiBattle.GetUiBattleHistory().SetValidScroll(i_bScroll: false);
 			SetBattleState(eBattleState.CONTINUE_CONFIRM);
 		}
 	}
@@ -1433,12 +1433,12 @@ public class DungeonBattleMain : BaseMonoBehaviour
 					m_updatePlayer = UpdatePlayerTurnInit;
 					m_uiBattle.GetEnemyDeckRootObj().SetActive(value: true);
 					m_uiBattle.PlayAnimSelectRune();
-					m_uiBattle.GetUiBattleHistory().SetValidScroll(i_valid: true);
+					m_uiBattle.GetUiBattleHistory().SetValidScroll(i_bScroll: true);
 				}
 			}
 			else
 			{
-				m_uiBattle.SetVisibleUiBattleRoot(i_is: false);
+				m_uiBattle.SetVisibleUiBattleRoot(i_bVisible: false);
 				m_dungeonResult.ResultStart(DungeonResultData.eResultState.BATTLE);
 				m_abnormalManager.EndAbnormal(AppDefine.ABNORMAL_STATE_ID_ALL);
 				SetBattleState(eBattleState.CONTINUE_RESULT);
@@ -1551,7 +1551,7 @@ public class DungeonBattleMain : BaseMonoBehaviour
 	{
 		if (!(m_enemy == null))
 		{
-			SoundUtil.RequestSe(m_enemy.IsBoss ? "se_041" : "se_008", i_loop: false);
+			SoundUtil.RequestSe(m_enemy.IsBoss ? "se_041" : "se_008", i_bLoop: false);
 		}
 	}
 

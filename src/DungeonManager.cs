@@ -201,7 +201,7 @@ public class DungeonManager
 		{
 			// 左ならプレイヤーが時計回りに回る.
 			direction = (UserData.eDirection)( direction + 1 );
-			if( direction >= UserData.eDirection.MAX )
+			if( direction >= UserData.eDirection.eDirectionMax )
 			{
 				direction 	= UserData.eDirection.NORTH;
 			}
@@ -223,13 +223,13 @@ public class DungeonManager
 			direction = (UserData.eDirection)( direction + 2 );
 			// A half turn adds 2 and subtracts MAX on overflow. For example, with four directions,
 			// WEST (3) plus 2 is 5, and 5 minus 4 gives EAST (1).
-			if( direction >= UserData.eDirection.MAX )
+			if( direction >= UserData.eDirection.eDirectionMax )
 			{
-				direction -= UserData.eDirection.MAX;
+				direction -= UserData.eDirection.eDirectionMax;
 			}
 		}
 		else
-		if( i_flickId == DungeonDefine.eDirectionFlick.TAP )
+		if( i_flickId == DungeonDefine.eDirectionFlick.NONE )
 		{
 			// 移動判定.
 			i_bMove 		= UpdateMoveTap( ref newPosition, i_flickId );
@@ -328,7 +328,7 @@ public class DungeonManager
 		MapData				data = m_dd.Map.MapData[pos.X,pos.Y];
 
 		// タップじゃなければ処理しない.
-		if( i_flickId != DungeonDefine.eDirectionFlick.TAP ) return false;
+		if( i_flickId != DungeonDefine.eDirectionFlick.NONE ) return false;
 
 		// 向いている方向が壁なら移動しない.
 		DungeonDefine.eMap3dId[]	blockMap3dId	= new DungeonDefine.eMap3dId[]{
@@ -389,7 +389,7 @@ public class DungeonManager
 			{
 				// 時計回りへの回転.
 				result++;
-				if( result >= UserData.eDirection.MAX )
+				if( result >= UserData.eDirection.eDirectionMax )
 				{
 					result = UserData.eDirection.NORTH;
 				}
@@ -429,7 +429,7 @@ public class DungeonManager
 			{
 				// 時計回りへの回転.
 				result++;
-				if( result >= UserData.eDirection.MAX  )
+				if( result >= UserData.eDirection.eDirectionMax  )
 				{
 					result = UserData.eDirection.NORTH;
 				}
@@ -459,7 +459,7 @@ public class DungeonManager
 			{
 				// 時計回りへの回転.
 				result++;
-				if( result >= UserData.eDirection.MAX )
+				if( result >= UserData.eDirection.eDirectionMax )
 				{
 					result = UserData.eDirection.NORTH;
 				}
@@ -479,7 +479,7 @@ public class DungeonManager
 			{
 				// 時計回りへの回転.
 				result++;
-				if( result >= UserData.eDirection.MAX )
+				if( result >= UserData.eDirection.eDirectionMax )
 				{
 					result = UserData.eDirection.NORTH;
 				}

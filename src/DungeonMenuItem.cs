@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using ga;
 
 /// <summary>
 /// ダンジョンメニューアイテム.
@@ -248,7 +249,7 @@ public class DungeonMenuItem
             // Blocks a second click while this one is handled, so an item cannot be eaten twice.
             DialogWindowUtil.SetReactionButtonWindow(false);
 
-            if (clickButton == DialogWindowManager.eButton.POSITIVE)
+            if (clickButton == DialogWindowManager.eButton.YES)
             {
                 // Raised before the effect window opens and cleared one frame later in
                 // UpdateDungeonItemUsed, so the caller sees a true value for exactly one frame.
@@ -308,7 +309,7 @@ public class DungeonMenuItem
         {
             DialogWindowUtil.SetReactionButtonWindow(false);
 
-            if (clickButton == DialogWindowManager.eButton.POSITIVE)
+            if (clickButton == DialogWindowManager.eButton.YES)
             {
                 // Both choices block further window clicks; the positive choice then closes the
                 // window and re-enables the list.

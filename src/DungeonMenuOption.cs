@@ -1,4 +1,5 @@
 using UnityEngine;
+using ga;
 
 /// <summary>
 /// Option menu state; it reports closed until Open is called, and again after a close click.

@@ -75,10 +75,10 @@ public class DungeonUtil
 	/// </param>
 	public static bool IsFloor( DungeonDefine.eMap2dId	i_id )
 	{
-		// These range checks depend on the FLOOR and FLOOR_XX members being contiguous in
+		// These range checks depend on the FLOOR and PASSAGE members being contiguous in
 		// eMap2dId.
-		return	i_id >= DungeonDefine.eMap2dId.FLOOR_01 			&&
-				i_id <= DungeonDefine.eMap2dId.FLOOR_15_ROUTE_LEFT;
+		return	i_id >= DungeonDefine.eMap2dId.FLOOR_RANGE_BEGIN			&&
+				i_id <= DungeonDefine.eMap2dId.FLOOR_RANGE_END;
 	}
 
 	/// <summary>
@@ -92,8 +92,8 @@ public class DungeonUtil
 	/// </param>
 	public static bool IsPassage( DungeonDefine.eMap2dId i_id )
 	{
-		return	i_id >= DungeonDefine.eMap2dId.FLOOR_XX_START 	&&
-				i_id <= DungeonDefine.eMap2dId.FLOOR_XX_BOSS;
+		return	i_id >= DungeonDefine.eMap2dId.PASSAGE_RANGE_BEGIN	&&
+				i_id <= DungeonDefine.eMap2dId.PASSAGE_RANGE_END;
 	}
 
 	/// <summary>

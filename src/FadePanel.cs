@@ -1,5 +1,4 @@
 using UnityEngine;
-using DG.Tweening;
 
 /*
  @brief 画面フェード処理制御クラス

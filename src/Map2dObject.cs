@@ -83,7 +83,7 @@ public class Map2dObject
 			for( int x = 0; x < width; x++ ) {
 
 				MapData mapData = mapDataArray[x,y];
-				if( mapData.Id == DungeonDefine.eMap3dId.NONE ) {
+				if( mapData.Id == DungeonDefine.eMap2dId.NONE ) {
 					m_miniMapObjArray[x,y].SetActive( false );
 					continue;
 				}
@@ -282,7 +282,7 @@ public class Map2dObject
 
 		MapData mapData = mapDataArray[i_x,i_y];
 		// Does nothing for empty cells and cells already explored, so repeat calls cost little.
-		if( mapData.Id == DungeonDefine.eMap3dId.NONE || !mapData.IsVisibleNormalMask ) {
+		if( mapData.Id == DungeonDefine.eMap2dId.NONE || !mapData.IsVisibleNormalMask ) {
 			return;
 		}
 
@@ -324,7 +324,7 @@ public class Map2dObject
 					continue;
 				}
 				mapData = mapDataArray[next_x,next_y];
-				if( mapData.Id == DungeonDefine.eMap3dId.NONE ) {
+				if( mapData.Id == DungeonDefine.eMap2dId.NONE ) {
 					continue;
 				}
 				// Only the ailment mask is changed here; what was explored before is kept in the
@@ -352,7 +352,7 @@ public class Map2dObject
 		for( int y = 0; y < height; y++ ) {
 			for( int x = 0; x < width; x++ ) {
 				mapData = mapDataArray[x,y];
-				if( mapData.Id == DungeonDefine.eMap3dId.NONE ) {
+				if( mapData.Id == DungeonDefine.eMap2dId.NONE ) {
 					continue;
 				}
 				mapData.IsVisibleAbnormalMask = i_bDarkness;

@@ -1,4 +1,5 @@
 using ga;
+using UnityEngine;
 
 /// <summary>
 /// NGUIのコンポーネントのリアクション受け取りテストクラス.

@@ -1,5 +1,6 @@
 using System;
 using ga;
+using UnityEngine;
 
 
 /// <summary>

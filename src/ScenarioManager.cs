@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using ga;
+using UnityEngine;
 
 
 /// <summary>

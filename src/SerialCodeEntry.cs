@@ -7,6 +7,14 @@ using UnityEngine.EventSystems;
 /// </summary>
 public class SerialCodeEntry : InputEntryBase
 {
+	// m_state values; InputEntryBase reads 1 as "keyboard open".
+	private static class STATE
+	{
+		public const int MENU_SELECT	= 0;
+		public const int ENTRY			= 1;
+		public const int END			= 2;
+	}
+
 	private bool m_bClose = false;
 
 	//-------------------------------------------------------------------------

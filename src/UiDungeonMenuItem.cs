@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using ga;
 
 /// <summary>
 /// Button 0 is the close button and list rows follow it, so GetClickId minus one is a row index.

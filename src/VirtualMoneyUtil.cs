@@ -76,7 +76,7 @@ public class VirtualMoneyUtil
 		}
 		list.Add( text );
 
-		DialogWindowManager.eType eType = i_bCallShop ? DialogWindowManager.eType.YESNO : DialogWindowManager.eType.S_OK;
+		DialogWindowManager.eType eType = i_bCallShop ? DialogWindowManager.eType.S_YES_NO : DialogWindowManager.eType.S_OK;
 		SoundUtil.RequestOpenDialog();
 		DialogWindowManager.instance.Open( eType, list, "se_002B", "se_003", null );
 	}
