@@ -78,7 +78,8 @@ namespace UnityEngine
 		public WrapMode wrapMode;
 	}
 
-	// Holds its states by name (a state is made on first use) and which one plays.
+	// Holds its states by name (a state is made on first use) and which one plays. No clips exist (art is not
+	// written), so a clip is 0 s long: unless it loops, a played clip ends at the next frame's Update.
 	public class Animation : Behaviour
 	{
 		public WrapMode wrapMode;
@@ -106,6 +107,12 @@ namespace UnityEngine
 			return true;
 		}
 		public void Stop() { if (m_playing != null) this[m_playing].enabled = false; m_playing = null; }
+		void Update()
+		{
+			if (m_playing == null) return;
+			WrapMode mode = this[m_playing].wrapMode;
+			if (mode != WrapMode.Loop && mode != WrapMode.PingPong && mode != WrapMode.ClampForever) Stop();
+		}
 	}
 
 	public class ParticleSystem : Component

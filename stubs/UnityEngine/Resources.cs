@@ -1,7 +1,9 @@
 // Stand-in for the Unity engine (Resources, TextAsset), written for this project's build.
 // Resources.Load(path) reads "<UNITY_RESOURCES_PATH or AppContext.BaseDirectory/Resources>/<path>.prefab": a text file
 // listing one component type full name per line ('#' starts a comment). It gives a template GameObject that is not
-// in the scene (Awake not run); Object.Instantiate makes live copies. A missing file gives null.
+// in the scene (Awake not run); Object.Instantiate makes live copies. Art and sounds are not written: where the
+// folder holds a "blank.asset" naming an asset type (e.g. UnityEngine.AudioClip), a missing asset of that folder
+// is a blank placeholder of that type named after the path. Any other missing file gives null.
 using System;
 using System.IO;
 using System.Reflection;
@@ -22,7 +24,7 @@ namespace UnityEngine
 		public static Object Load(string path)
 		{
 			string file = Path.Combine(Root, path + ".prefab");
-			if (!File.Exists(file)) return null;
+			if (!File.Exists(file)) return Blank(path);
 			GameObject template = new GameObject(Path.GetFileName(path), false);
 			foreach (string raw in File.ReadAllLines(file))
 			{
@@ -43,6 +45,15 @@ namespace UnityEngine
 
 		public static void UnloadAsset(Object assetToUnload) { }
 		public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation { m_isDone = true, m_progress = 1f }; }
+
+		static Object Blank(string path)
+		{
+			string file = Path.Combine(Root, Path.GetDirectoryName(path) ?? "", "blank.asset");
+			if (!File.Exists(file)) return null;
+			Object blank = (Object)Activator.CreateInstance(FindType(File.ReadAllText(file).Trim()));
+			blank.name = Path.GetFileName(path);
+			return blank;
+		}
 
 		static Type FindType(string name)
 		{
