@@ -156,11 +156,9 @@ public class SaveDataGameHome : SaveDataSaveBase<SaveGameHomeData>
 		// シリアルコード
 		for ( int i=0; i<AppDefine.SERIAL_CODE_NUM; i++ )
 		{
-			// Goes from save data to app data even on this app-to-save path: each saved
-			// serial-code state is registered and copied into GameManager.
-			SingletonMono< GameManager >.instance.RegistSerialCodeState( SaveData.m_serialCode[i].m_id );
-			SerialCodeStateData wk_serial_state = SingletonMono< GameManager >.instance.GetSerialCodeStateData( SaveData.m_serialCode[i].m_id );
-			wk_serial_state.State = SaveData.m_serialCode[i].m_state;
+			SerialCodeStateData wk_serial_state = SingletonMono< GameManager >.instance.SerialCodeState[i];
+			SaveData.m_serialCode[i].m_id		= wk_serial_state.Id;
+			SaveData.m_serialCode[i].m_state	= wk_serial_state.State;
 		}
 
 	}

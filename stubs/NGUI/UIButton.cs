@@ -2,11 +2,13 @@
 using System.Collections.Generic;
 using UnityEngine;
 
+// Serialized as NGUI does (a target behaviour and its method), so Instantiate copies it onto the copy's target.
+[System.Serializable]
 public class EventDelegate
 {
 	public delegate void Callback();
 
-	Callback mCallback;
+	[SerializeField] Callback mCallback;
 
 	public EventDelegate(Callback call) { mCallback = call; }
 

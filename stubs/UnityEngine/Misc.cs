@@ -79,9 +79,11 @@ namespace UnityEngine
 	}
 
 	// Holds its states by name (a state is made on first use) and which one plays. No clips exist (art is not
-	// written), so a clip is 0 s long: unless it loops, a played clip ends at the next frame's Update.
+	// written), so every clip counts as ClipLength long: a playing state's time runs on the stand-in clock (code
+	// waits for it to pass points inside a clip) and, unless it loops, the clip ends when its time passes the length.
 	public class Animation : Behaviour
 	{
+		const float ClipLength = 1f;
 		public WrapMode wrapMode;
 		Dictionary<string, AnimationState> m_states = new Dictionary<string, AnimationState>();
 		string m_playing;
@@ -110,8 +112,12 @@ namespace UnityEngine
 		void Update()
 		{
 			if (m_playing == null) return;
-			WrapMode mode = this[m_playing].wrapMode;
-			if (mode != WrapMode.Loop && mode != WrapMode.PingPong && mode != WrapMode.ClampForever) Stop();
+			AnimationState s = this[m_playing];
+			s.time += Time.deltaTime;
+			WrapMode mode = s.wrapMode;
+			if (s.time < ClipLength || mode == WrapMode.Loop || mode == WrapMode.PingPong || mode == WrapMode.ClampForever) return;
+			s.time = 0f;
+			Stop();
 		}
 	}
 
@@ -175,7 +181,13 @@ namespace UnityEngine
 
 	public static class GUI
 	{
-		public static bool Button(Rect position, string text) { return false; }
+		// Pressed when the first mouse button is released over it this frame (GUI space: y runs down from the top).
+		public static bool Button(Rect position, string text)
+		{
+			Vector3 m = Input.mousePosition;
+			float y = Screen.height - m.y;
+			return Input.GetMouseButtonUp(0) && m.x >= position.xMin && m.x < position.xMax && y >= position.yMin && y < position.yMax;
+		}
 		public static void Label(Rect position, string text) { }
 	}
 

@@ -215,7 +215,13 @@ namespace UnityEngine.StandIn
 				}
 				return list;
 			}
-			if ((t.Attributes & TypeAttributes.Serializable) != 0 && t.Assembly != typeof(object).Assembly && !(v is Delegate))
+			// A delegate is serialized as Unity does a persistent call: a target object and a method, the target
+			// remapped into the copy. One on any other target (a lambda) is not serialized.
+			Delegate d = v as Delegate;
+			if (d != null)
+				return d.Target is Object && d.GetInvocationList().Length == 1
+					? Delegate.CreateDelegate(t, map.TryGetValue(d.Target, out mapped) ? mapped : d.Target, d.Method) : Skip;
+			if ((t.Attributes & TypeAttributes.Serializable) != 0 && t.Assembly != typeof(object).Assembly)
 			{
 				object copy = New(t);
 				CopyFields(v, copy, map, depth + 1);
