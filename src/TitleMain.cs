@@ -140,9 +140,9 @@ public class TitleMain : BaseMonoBehaviour
 			return;
 		}
 		this.SetupTitleLogo();
-		// Goes straight to FADE_LOGO, so after a scene load the logo is never shown and the title
-		// appears once the fade panel reports its fade as ended.
-		this.m_state = TitleMain.eState.FADE_LOGO;
+		// The first title of a run shows the logo first; a later return to the title goes straight
+		// to FADE_LOGO, and the title appears once the fade panel reports its fade as ended.
+		this.m_state = ga.SingletonMono<GameManager>.instance.IsFirstTitle ? TitleMain.eState.WAIT_START_FADE_IN : TitleMain.eState.FADE_LOGO;
 		ga.SingletonMono<GameManager>.instance.IsFirstTitle = false;
 		ga.SingletonMono<WaitDialogWindow>.instance.StopLoading();
 	}
@@ -154,7 +154,7 @@ public class TitleMain : BaseMonoBehaviour
 			return;
 		}
 		this.SetupTitleLogo();
-		// START_LOGO is only reached from here; it clears the fade alpha and then shows the logo
+		// START_LOGO is only reached from here; it clears the fade alpha and shows the logo for its
 		// timer.
 		this.m_state = TitleMain.eState.START_LOGO;
 	}
@@ -162,6 +162,7 @@ public class TitleMain : BaseMonoBehaviour
 	private void UpdateStartLogo()
 	{
 		ga.SingletonMono<FadePanel>.instance.SetAlpha(0f);
+		this.m_uiLogo.SetVisible(true);
 		this.m_state = TitleMain.eState.LOGO;
 	}
 

@@ -150,6 +150,8 @@ public class DeveloperSceneTests : EngineTest
 		Press(0.5f, 0.44f);
 		Assert.Equal(balance + 10, TapjoyManager.instance.TotalPoint);
 		Assert.True(TapjoyManager.instance.IsConnect);
+		// The balance is the ad service's account and outlives a restart: give the points back.
+		TapjoyManager.instance.RequestSpendPoint(10);
 		Engine.Reset();
 
 		// Selvolia: its placement panel's ReturnBoot button.
