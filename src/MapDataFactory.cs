@@ -987,7 +987,7 @@ public class MapDataFactory
 				{
 					if(top1 < y && bottom1 > y)
 					{
-						if(right1 != (int)searchRectInfo.m_rect.xMax && left1 != (int)searchRectInfo.m_rect.xMin)
+						if(right1 != (int)searchRectInfo.m_rect.xMin && left1 != (int)searchRectInfo.m_rect.xMax)
 						{
 							break;
 						}
