@@ -30,11 +30,6 @@ internal static class BattleWorld
 		Engine.Step();
 	}
 
-	internal static GameObject DialogButton(string i_name)
-	{
-		return GameObject.Find("CommonObject/UiCommon/PanelWindow/WindowSmall/Button/" + i_name);
-	}
-
 	// Walks onto the enemy and waits until the first player turn.
 	internal static EnemyData MeetEnemy()
 	{
@@ -76,9 +71,7 @@ public class BattleTests : EngineTest
 
 		DungeonWorld.Step(() => BattleWorld.Data.State == 8 && !GameObject.Find("DungeonMain").GetComponent<UiBattle>().IsPlaying());
 		DungeonWorld.Tap();
-		DungeonWorld.Step(() => BattleWorld.DialogButton("ButtonC") != null);
-		UICamera.Click(BattleWorld.DialogButton("ButtonC"), 1);
-		DungeonWorld.Step(DungeonWorld.ReadyToMove);
+		DungeonWorld.CloseItemDialog();
 
 		Assert.True(enemy.IsDead);
 		Assert.DoesNotContain(enemy, info.Map.EnemyDataList);

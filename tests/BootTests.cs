@@ -10,11 +10,7 @@ public class BootTests : EngineTest
 	{
 		string level = null;
 		Engine.LevelLoaded += name => level = name;
-		GameObject fade = new GameObject("FadePanel");
-		GameObject sprite = new GameObject("Sprite");
-		sprite.transform.parent = fade.transform;
-		fade.AddComponent<FadePanel>().m_sprite = sprite.AddComponent<UISprite>();
-		new GameObject("SaveDataManager").AddComponent<SaveDataManager>();
+		SceneKit.BootObjects();
 		new GameObject("BootMain").AddComponent<BootMain>();
 		StepUntil(() => level != null);
 		return level;

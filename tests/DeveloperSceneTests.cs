@@ -11,15 +11,6 @@ using Xunit;
 /// </summary>
 public class DeveloperSceneTests : EngineTest
 {
-	readonly string m_resources = Path.Combine(Path.GetTempPath(), "game-res-" + Guid.NewGuid().ToString("N"));
-
-	public override void Dispose()
-	{
-		Environment.SetEnvironmentVariable("UNITY_RESOURCES_PATH", null);
-		if (Directory.Exists(m_resources)) Directory.Delete(m_resources, true);
-		base.Dispose();
-	}
-
 	// A press and release of the finger at a point given in screen fractions from the top-left (as OnGUI rectangles are).
 	static void Press(float i_x, float i_y)
 	{
@@ -31,40 +22,29 @@ public class DeveloperSceneTests : EngineTest
 
 	static T StartScreen<T>(string i_name) where T : Component
 	{
-		GameObject go = SystemKit.Go(i_name, null, typeof(T));
+		GameObject go = SceneKit.Go(null, i_name, typeof(T));
 		Engine.Step();
 		return go.GetComponent<T>();
 	}
 
-	static MonsterViewer OpenMonsterViewer(string i_resources)
+	MonsterViewer OpenMonsterViewer()
 	{
 		// Monster pictures are atlas prefabs under Resources/Prefabs/Monster; these stand for them.
-		Directory.CreateDirectory(Path.Combine(i_resources, "Prefabs", "Monster"));
-		foreach (string file in Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, "Resources"), "*", SearchOption.AllDirectories))
-		{
-			string copy = Path.Combine(i_resources, Path.GetRelativePath(Path.Combine(AppContext.BaseDirectory, "Resources"), file));
-			Directory.CreateDirectory(Path.GetDirectoryName(copy));
-			File.Copy(file, copy);
-		}
-		foreach (int id in new[] { 1, 2, 60 }) File.WriteAllText(Path.Combine(i_resources, "Prefabs", "Monster", "mon" + id + ".prefab"), "UIAtlas\n");
-		Environment.SetEnvironmentVariable("UNITY_RESOURCES_PATH", i_resources);
+		string monsters = Path.Combine(OwnResources(), "Prefabs", "Monster");
+		Directory.CreateDirectory(monsters);
+		foreach (int id in new[] { 1, 2, 60 }) File.WriteAllText(Path.Combine(monsters, "mon" + id + ".prefab"), "UIAtlas\n");
 
 		SystemKit.GameData(SystemKit.Monster(1, "Slime", 1), SystemKit.Monster(2, "Bat", 2), SystemKit.Monster(60, "Dragon", 60));
 		MonsterDataManager.instance.SetMonsterDisplayData(new MonsterDisplayData());
-		SystemKit.Common();
-		SystemKit.Go("Camera3d", null, typeof(Camera), typeof(Camera3d));
-		GameObject panel = SystemKit.Go("panel", SystemKit.Go("UiDungeon_Viewer", null));
-		GameObject battle = SystemKit.Go("Battle", panel);
-		GameObject parts = SystemKit.Go("Parts", battle);
-		SystemKit.Go("History", parts);
-		SystemKit.Go("Button", parts);
-		GameObject monster = SystemKit.Go("Monster", battle);
-		UISprite picture = SystemKit.Go("MonsterPicture", SystemKit.Go("MonsterNull", monster), typeof(UISprite)).GetComponent<UISprite>();
-		picture.atlas = SystemKit.Go("Atlas", null, typeof(UIAtlas)).GetComponent<UIAtlas>();
-		SystemKit.Go("EnemyName", SystemKit.Go("EnemyHp", monster), typeof(UILabel));
-		GameObject buttons = SystemKit.Go("ButtonRoot", SystemKit.Go("UiTop", panel));
-		foreach (string name in new[] { "ButtonNext", "ButtonPrev", "ButtonUI", "ButtonBackBoot" }) SystemKit.Button(name, buttons);
-		SystemKit.Go("FloorNo", SystemKit.Go("Parts", SystemKit.Go("Move", panel)));
+		SceneKit.CommonObjects();
+		SceneKit.Go(null, "Camera3d", typeof(Camera), typeof(Camera3d));
+		GameObject panel = SceneKit.Go(null, "UiDungeon_Viewer/panel");
+		SceneKit.Go(panel, "Battle/Parts/History");
+		SceneKit.Go(panel, "Battle/Parts/Button");
+		SceneKit.Add<UISprite>(panel, "Battle/Monster/MonsterNull/MonsterPicture").atlas = SceneKit.Go(null, "Atlas", typeof(UIAtlas)).GetComponent<UIAtlas>();
+		SceneKit.Add<UILabel>(panel, "Battle/Monster/EnemyHp/EnemyName");
+		foreach (string name in new[] { "ButtonNext", "ButtonPrev", "ButtonUI", "ButtonBackBoot" }) SceneKit.Button(panel, "UiTop/ButtonRoot/" + name);
+		SceneKit.Go(panel, "Move/Parts/FloorNo");
 		MonsterViewer viewer = StartScreen<MonsterViewer>("MonsterViewer");
 		Engine.Step();
 		return viewer;
@@ -72,44 +52,45 @@ public class DeveloperSceneTests : EngineTest
 
 	static string ShownMonster()
 	{
-		UISprite picture = SystemKit.Find("Monster/MonsterNull/MonsterPicture").GetComponent<UISprite>();
+		UISprite picture = GameObject.Find("Monster/MonsterNull/MonsterPicture").GetComponent<UISprite>();
 		Assert.NotNull(picture.atlas.replacement);
 		Assert.Equal(picture.spriteName, picture.atlas.replacement.name.Replace("(Clone)", ""));
-		return SystemKit.Label("Monster/EnemyHp/EnemyName");
+		return SceneKit.Label("Monster/EnemyHp/EnemyName");
 	}
 
 	[Fact]
 	public void DeveloperScenes_StartAndShowTheirEffect()
 	{
 		// Monster viewer: shows monster 1 and goes back to Boot.
-		OpenMonsterViewer(m_resources);
+		OpenMonsterViewer();
 		Assert.Equal("Slime", ShownMonster());
 		Assert.True(UiStatusBar.instance.m_statusBarObj.activeSelf);
 		string level = null;
 		Engine.LevelLoaded += name => level = name;
-		SystemKit.Tap(SystemKit.Find("ButtonRoot/ButtonBackBoot"));
+		SceneKit.Tap(GameObject.Find("ButtonRoot/ButtonBackBoot"));
 		StepUntil(() => level != null);
 		Assert.Equal(SceneManager.SCENE_BOOT, level);
 		Engine.Reset();
 
 		// Billing store test: lists the game's products, then the store's answer for them.
 		new GameObject("BillingStore").AddComponent<BillingStore>();
-		GameObject template = SystemKit.Go("ItemButton", SystemKit.Root("Templates"), typeof(Button), typeof(ItemButton));
-		SystemKit.Go("Text", template, typeof(Text));
-		GameObject content = SystemKit.Go("Content", null);
-		Text log = SystemKit.Go("Log", null, typeof(Text)).GetComponent<Text>();
+		GameObject template = SceneKit.Go(SceneKit.Templates(), "ItemButton", typeof(Button), typeof(ItemButton));
+		SceneKit.Go(template, "Text", typeof(Text));
+		GameObject content = SceneKit.Go(null, "Content");
+		Text log = SceneKit.Go(null, "Log", typeof(Text)).GetComponent<Text>();
 		BillingStoreData products = new BillingStoreData();
 		products.list.Add(new BillingStoreData.Param { m_id = 1, m_code = "gem_010" });
 		products.list.Add(new BillingStoreData.Param { m_id = 2, m_code = "gem_050" });
-		GameObject ui = SystemKit.Root("BillingStoreTestUI", typeof(BillingStoreTestUI));
-		foreach (var field in new (string, object)[] { ("data", products), ("prefabButton", template), ("contentObject", content), ("logText", log) })
-			typeof(BillingStoreTestUI).GetField(field.Item1, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(ui.GetComponent<BillingStoreTestUI>(), field.Item2);
-		ui.SetActive(true);
+		BillingStoreTestUI ui = SceneKit.AddConfigured<BillingStoreTestUI>(new GameObject("BillingStoreTestUI"), u =>
+		{
+			foreach (var field in new (string, object)[] { ("data", products), ("prefabButton", template), ("contentObject", content), ("logText", log) })
+				typeof(BillingStoreTestUI).GetField(field.Item1, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(u, field.Item2);
+		});
 		Engine.Run(2);
-		ui.GetComponent<BillingStoreTestUI>().OnButtonClick_ShowExcelData();
+		ui.OnButtonClick_ShowExcelData();
 		Assert.Contains("Read From ExcelData : Count = 2\n1 : gem_010\n2 : gem_050", log.text);
 		Assert.Equal(2, content.transform.childCount);
-		ui.GetComponent<BillingStoreTestUI>().OnButtonClick_GetStoreItem();
+		ui.OnButtonClick_GetStoreItem();
 		StepUntil(() => log.text.Contains("### RequestItemListSuccess ###"));
 		Engine.Step();
 		Assert.Contains("Count = 2", log.text);
@@ -118,22 +99,19 @@ public class DeveloperSceneTests : EngineTest
 		Engine.Reset();
 
 		// Particle viewer: builds the chosen effect under UI Root; its PLAY button plays it.
-		SystemKit.Go("UI Root", null);
-		GameObject effect = SystemKit.Go("Effect", SystemKit.Root("Templates"), typeof(EffectEmitterController2D));
-		effect.GetComponent<EffectEmitterController2D>().m_emitter = new EffectEmitter2D[0];
-		GameObject viewer = SystemKit.Root("ParticleViewer", typeof(ParticleViewerMain));
-		viewer.GetComponent<ParticleViewerMain>().m_effectObjPrefab = new[] { effect };
-		viewer.SetActive(true);
+		SceneKit.Go(null, "UI Root");
+		GameObject effect = SceneKit.Emitter(SceneKit.Templates(), "Effect").gameObject;
+		SceneKit.AddConfigured<ParticleViewerMain>(new GameObject("ParticleViewer"), v => v.m_effectObjPrefab = new[] { effect });
 		Engine.Run(2);
-		EffectEmitterController2D shown = SystemKit.Find("UI Root/Effect(Clone)").GetComponent<EffectEmitterController2D>();
+		EffectEmitterController2D shown = GameObject.Find("UI Root/Effect(Clone)").GetComponent<EffectEmitterController2D>();
 		Assert.False(shown.IsPlaying);
 		Press(0.1f, 0.95f);
 		Assert.True(shown.IsPlaying);
 		Engine.Reset();
 
 		// Galnebex: "lerp", then a touch moves the Player to z = 1 in half a second.
-		SystemKit.Go("Camera3d", null, typeof(Camera));
-		GameObject player = SystemKit.Go("Player", null);
+		SceneKit.Go(null, "Camera3d", typeof(Camera));
+		GameObject player = SceneKit.Go(null, "Player");
 		StartScreen<DebugGalnebexMain>("DebugGalnebex");
 		Press(0.8f, 0.07f);
 		Engine.Step();
@@ -194,21 +172,21 @@ public class DeveloperSceneTests : EngineTest
 	[Fact]
 	public void MonsterViewer_StepsThroughMonsterIdsWrappingAtBothEndsAndHidesItsUi()
 	{
-		OpenMonsterViewer(m_resources);
-		SystemKit.Tap(SystemKit.Find("ButtonRoot/ButtonPrev"));
+		OpenMonsterViewer();
+		SceneKit.Tap(GameObject.Find("ButtonRoot/ButtonPrev"));
 		Assert.Equal("Dragon", ShownMonster());			// before 1 comes 60
-		SystemKit.Tap(SystemKit.Find("ButtonRoot/ButtonNext"));
+		SceneKit.Tap(GameObject.Find("ButtonRoot/ButtonNext"));
 		Assert.Equal("Slime", ShownMonster());			// after 60 comes 1
-		SystemKit.Tap(SystemKit.Find("ButtonRoot/ButtonNext"));
+		SceneKit.Tap(GameObject.Find("ButtonRoot/ButtonNext"));
 		Assert.Equal("Bat", ShownMonster());
 
-		SystemKit.Tap(SystemKit.Find("ButtonRoot/ButtonUI"));
-		Assert.Null(SystemKit.Find("Battle/Parts/History"));
-		Assert.Null(SystemKit.Find("Battle/Parts/Button"));
-		Assert.Null(SystemKit.Find("Move/Parts/FloorNo"));
+		SceneKit.Tap(GameObject.Find("ButtonRoot/ButtonUI"));
+		Assert.Null(GameObject.Find("Battle/Parts/History"));
+		Assert.Null(GameObject.Find("Battle/Parts/Button"));
+		Assert.Null(GameObject.Find("Move/Parts/FloorNo"));
 		Assert.False(UiStatusBar.instance.m_statusBarObj.activeSelf);
-		SystemKit.Tap(SystemKit.Find("ButtonRoot/ButtonUI"));
-		Assert.NotNull(SystemKit.Find("Battle/Parts/History"));
+		SceneKit.Tap(GameObject.Find("ButtonRoot/ButtonUI"));
+		Assert.NotNull(GameObject.Find("Battle/Parts/History"));
 		Assert.True(UiStatusBar.instance.m_statusBarObj.activeSelf);
 	}
 }

@@ -28,15 +28,14 @@ public class DungeonResultTests : EngineTest
 		TreasureBoxDataInfo chest = info.Map.TresureBoxDataList[0];
 		DungeonWorld.WalkTo(chest.Position.X, chest.Position.Y);
 		DungeonWorld.Step(() => DungeonWorld.MainState == "TREASURE_BOX");
-		DungeonWorld.CloseChest();
+		DungeonWorld.CloseItemDialog();
 		DungeonWorld.WalkTo(info.Map.StairsData.Position.X, info.Map.StairsData.Position.Y);
 		DungeonWorld.Step(() => DungeonWorld.MainState == "RESULT");
 		Assert.Equal(DungeonResultData.eResultState.CLEAR, info.ResultData.State);
 		DungeonWorld.Step(() => GameObject.Find("UiDungeon/panel/Result/ResultWindow") != null);
 
 		DungeonWorld.Step(() => { UICamera.Click(null, 0); return DungeonWorld.MainState == "REWARD"; });
-		DungeonWorld.Step(() => BattleWorld.DialogButton("ButtonC") != null);
-		UICamera.Click(BattleWorld.DialogButton("ButtonC"), 0);
+		DungeonWorld.ClickDialog("WindowSmall", "ButtonC");
 		DungeonWorld.Step(() => level == SceneManager.SCENE_HOME);
 
 		Assert.Equal(1, gm.DungeonClearData[DungeonWorld.DungeonId - 1].ClearCount);
@@ -126,7 +125,7 @@ public class DungeonResultTests : EngineTest
 			TreasureBoxDataInfo chest = gm.DungeonDataInfo.Map.TresureBoxDataList[0];
 			DungeonWorld.WalkTo(chest.Position.X, chest.Position.Y);
 			DungeonWorld.Step(() => DungeonWorld.MainState == "TREASURE_BOX");
-			DungeonWorld.CloseChest();
+			DungeonWorld.CloseItemDialog();
 
 			UICamera.Click(GameObject.Find("UiDungeon/panel/Move/Menu/ButtonIcon/ButtonGohome"), 0);
 			DungeonWorld.Step(() => GameObject.Find("UiDungeon/panel/Move/Menu/ButtonIcon/ButtonList/Button01") != null);
@@ -138,7 +137,7 @@ public class DungeonResultTests : EngineTest
 
 			Assert.True(gm.IsFailedDungeon);
 			Assert.Equal(0, gm.DungeonClearData[DungeonWorld.DungeonId - 1].ClearCount);
-			Assert.Equal(paid ? 2 : 0, user.GetItemInfo(user.ItemList, DungeonWorld.BoxItemId)?.HaveNum ?? 0);
+			Assert.Equal(paid ? 2 : 0, SceneKit.Have(DungeonWorld.BoxItemId));
 			Assert.Equal(paid ? 8 - DungeonWorld.GoHomeCost : 8, user.VirtualMoney);
 			Assert.Equal(50, user.GetItemInfo(user.ItemList, AppDefine.ITEM_ID_RUNE_COLOR_RED).HaveNum);
 		}

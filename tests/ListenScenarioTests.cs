@@ -1,33 +1,16 @@
-using System;
-using StandIn.GameServer;
 using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
 
 public class ListenScenarioTests : EngineTest
 {
-	GameServer m_server;
-
-	public override void Dispose()
-	{
-		Environment.SetEnvironmentVariable("UNITY_WWW_REDIRECT", null);
-		if (m_server != null) m_server.Stop();
-		base.Dispose();
-	}
-
 	[Fact]
 	public void Listen_ShowsAHintForTheOpenDungeonsAndReturnsHome()
 	{
-		m_server = new GameServer();
-		m_server.Start();
-		Environment.SetEnvironmentVariable("UNITY_WWW_REDIRECT", m_server.BaseUrl);
+		StartServer();
 		BootTests.Boot();
-		TxUi.Common();
-		TxUi.StatusBar();
-		DungeonData dungeons = new DungeonData();
-		dungeons.list.Add(TxHome.Dungeon(1, 1));
-		dungeons.list.Add(TxHome.Dungeon(2, 2));
-		TxHome.NewGame(dungeons);
+		SceneKit.CommonObjects();
+		TxHome.NewGame(SceneKit.Dungeons(SceneKit.Dungeon(1, 1), SceneKit.Dungeon(2, 2)));
 		// Hints name the dungeons they belong to: start id included, end id not. Only dungeon 1 is open.
 		ListenData hints = new ListenData();
 		hints.list.Add(new ListenData.Param { m_id = 1, m_text = "first steps", m_startId = 1, m_endId = 2 });
@@ -37,29 +20,24 @@ public class ListenScenarioTests : EngineTest
 		TxHome.OpenHomeTab();
 
 		GameObject hint = GameObject.Find("UiHome/Bar/Panel/Button02");
-		TxUi.Click(hint);
-		Engine.Run(3);
-		Assert.Equal("h_0020", TxUi.DialogText("TitTxt"));
-		Assert.Equal("first steps", TxUi.DialogText("Txt"));
+		SceneKit.Tap(hint);
+		Assert.Equal("h_0020", SceneKit.DialogText("TitTxt"));
+		Assert.Equal("first steps", SceneKit.DialogText("Txt"));
 		Assert.False(TxHome.TabButton(1).GetComponent<UIButton>().enabled);
 
-		TxUi.ClickDialog("ButtonC");
+		SceneKit.ClickDialog("ButtonC");
 		Engine.Run(3);
 		Assert.False(DialogWindowManager.instance.IsOpen());
 		Assert.True(TxHome.TabButton(1).GetComponent<UIButton>().enabled);
-		TxUi.Click(hint);
-		Engine.Run(3);
-		Assert.Equal("first steps", TxUi.DialogText("Txt"));
+		SceneKit.Tap(hint);
+		Assert.Equal("first steps", SceneKit.DialogText("Txt"));
 	}
 
 	/// <summary>A new game with dungeon 1 (the tutorial) and 2, and talks for floor 1 of each on the way in.</summary>
 	static ScenarioManager Talks()
 	{
-		TxUi.Common();
-		DungeonData dungeons = new DungeonData();
-		dungeons.list.Add(TxHome.Dungeon(1, 1));
-		dungeons.list.Add(TxHome.Dungeon(2, 1));
-		TxHome.NewGame(dungeons);
+		SceneKit.CommonObjects();
+		TxHome.NewGame(SceneKit.Dungeons(SceneKit.Dungeon(1, 1), SceneKit.Dungeon(2, 1)));
 		TextData pages = new TextData();
 		for (int id = 10; id <= 12; id++) pages.list.Add(new TextData.Param { m_id = id, m_text = "page" + id });
 		ScenarioDataManager.instance.SetScenarioTextData(pages);
@@ -79,8 +57,8 @@ public class ListenScenarioTests : EngineTest
 		for (int i = 0; i_sm.IsExec(); i++)
 		{
 			Assert.True(i < 10);
-			shown += TxUi.DialogText("Txt") + ";";
-			TxUi.ClickDialog("ButtonC");
+			shown += SceneKit.DialogText("Txt") + ";";
+			SceneKit.ClickDialog("ButtonC");
 			i_sm.UpdateScenarioWindow();
 			Engine.Step();
 		}

@@ -1,20 +1,9 @@
-using System;
-using StandIn.GameServer;
 using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
 
 public class QuestTests : EngineTest
 {
-	GameServer m_server = new GameServer();
-
-	public override void Dispose()
-	{
-		Environment.SetEnvironmentVariable("UNITY_WWW_REDIRECT", null);
-		m_server.Stop();
-		base.Dispose();
-	}
-
 	static QuestData.Param Quest(int i_id, int i_category, int i_start, int i_startSub, int i_clear, int i_clearSub, int i_clearNum)
 	{
 		return new QuestData.Param { m_id = i_id, m_title = "quest" + i_id, m_category = i_category, m_startCondition = i_start, m_startConditionSub = i_startSub,
@@ -24,43 +13,25 @@ public class QuestTests : EngineTest
 	static DungeonData Dungeons(int i_num)
 	{
 		DungeonData dungeons = new DungeonData();
-		for (int id = 1; id <= i_num; id++) dungeons.list.Add(TxHome.Dungeon(id, id));
+		for (int id = 1; id <= i_num; id++) dungeons.list.Add(SceneKit.Dungeon(id, id));
 		return dungeons;
 	}
 
 	static ItemData Items(params int[] i_ids)
 	{
 		ItemData items = new ItemData();
-		foreach (int id in i_ids)
-		{
-			ItemData.Param p = new ItemData.Param { m_id = id, m_name = "item" + id, m_categoryId = 2 };
-			for (int i = 0; i < p.m_materialData.Length; i++) p.m_materialData[i] = new ItemData.Material();
-			items.list.Add(p);
-		}
+		foreach (int id in i_ids) items.list.Add(SceneKit.Item(id, 2));
 		return items;
 	}
 
 	static GameObject Row(int i_index) { return GameObject.Find("UiHome/Bar/Panel/Quest/WinMiddle/Scroll View/Grid/Row_" + i_index); }
 
-	static string Text(GameObject i_row, string i_part) { return i_row.transform.Find(i_part).GetComponent<UILabel>().text; }
-
-	static bool Shows(GameObject i_row, string i_part) { return i_row.transform.Find(i_part).gameObject.activeSelf; }
-
-	static void Tap(GameObject i_go)
-	{
-		Assert.NotNull(i_go);
-		TxUi.Click(i_go);
-		Engine.Run(3);
-	}
-
 	[Fact]
 	public void Quest_ListsCategoriesAndQuestsAndCollectsReward()
 	{
-		m_server.Start();
-		Environment.SetEnvironmentVariable("UNITY_WWW_REDIRECT", m_server.BaseUrl);
+		StartServer();
 		BootTests.Boot();
-		TxUi.Common();
-		TxUi.StatusBar();
+		SceneKit.CommonObjects();
 		QuestData quests = new QuestData();
 		int open = AppDefine.QUEST_START_CONDITION_APPEAR_DUNGEON, clears = AppDefine.QUEST_CLEAR_CONDITION_CLEAR_DUNGEON_NUM;
 		quests.list.Add(Quest(1, AppDefine.QUEST_CATEGORY_DUNGEON, open, 1, clears, 1, 3));
@@ -74,43 +45,43 @@ public class QuestTests : EngineTest
 		TxHome.OpenHomeTab();
 
 		// Categories: dungeon first, flagged for its reward.
-		Tap(GameObject.Find("UiHome/Bar/Panel/Button01"));
-		Assert.Equal("h_0001", Text(Row(0), "TxtCategory"));
-		Assert.True(Shows(Row(0), "RedMark"));
-		Assert.False(Shows(Row(1), "RedMark"));
+		SceneKit.Tap(GameObject.Find("UiHome/Bar/Panel/Button01"));
+		Assert.Equal("h_0001", SceneKit.Label(Row(0), "TxtCategory"));
+		Assert.True(SceneKit.Shows(Row(0), "RedMark"));
+		Assert.False(SceneKit.Shows(Row(1), "RedMark"));
 		Assert.NotNull(Row(3));
 
 		// The dungeon quests: cleared first, then in progress with its count; quest 3 waits on quest 2.
-		Tap(Row(0));
-		Assert.Equal("quest2", Text(Row(0), "TxtQuest"));
-		Assert.True(Shows(Row(0), "ClearMark"));
-		Assert.Equal("quest1", Text(Row(1), "TxtQuest"));
-		Assert.Equal("1/3", Text(Row(1), "TxtNo"));
+		SceneKit.Tap(Row(0));
+		Assert.Equal("quest2", SceneKit.Label(Row(0), "TxtQuest"));
+		Assert.True(SceneKit.Shows(Row(0), "ClearMark"));
+		Assert.Equal("quest1", SceneKit.Label(Row(1), "TxtQuest"));
+		Assert.Equal("1/3", SceneKit.Label(Row(1), "TxtNo"));
 		Assert.Null(Row(2));
 
 		// A quest in progress opens its detail; opening it marks it seen.
-		Tap(Row(1));
-		Assert.Equal("quest1", TxUi.DialogText("QuestTitTxt"));
-		Assert.Equal("1/3", TxUi.DialogText("QuestTxtNo"));
+		SceneKit.Tap(Row(1));
+		Assert.Equal("quest1", SceneKit.DialogText("Quest/QuestTitTxt"));
+		Assert.Equal("1/3", SceneKit.DialogText("Quest/QuestTxtNo"));
 		Assert.Equal(AppDefine.QUEST_STATE_PROGRESS, GameManager.instance.GetQuestProgressData(1).State);
-		TxUi.ClickDialog("ButtonX");
+		SceneKit.ClickDialog("ButtonX");
 		Engine.Run(3);
 
 		// The cleared quest asks to collect: yes pays the reward and ends the quest.
 		int money = GameManager.instance.UserData.GameMoney;
-		Tap(Row(0));
-		TxUi.ClickDialog("ButtonR");
+		SceneKit.Tap(Row(0));
+		SceneKit.ClickDialog("ButtonR");
 		Engine.Run(3);
 		Assert.Equal(money + 500, GameManager.instance.UserData.GameMoney);
 		Assert.Equal(AppDefine.QUEST_STATE_END, GameManager.instance.GetQuestProgressData(2).State);
-		TxUi.ClickDialog("ButtonC");
+		SceneKit.ClickDialog("ButtonC");
 		Engine.Run(3);
 
 		// Back in the list: quest 3 has started, quest 2 is collected and last.
-		Assert.Equal("quest1", Text(Row(0), "TxtQuest"));
-		Assert.Equal("quest3", Text(Row(1), "TxtQuest"));
-		Assert.Equal("quest2", Text(Row(2), "TxtQuest"));
-		Assert.True(Shows(Row(2), "FinishMark"));
+		Assert.Equal("quest1", SceneKit.Label(Row(0), "TxtQuest"));
+		Assert.Equal("quest3", SceneKit.Label(Row(1), "TxtQuest"));
+		Assert.Equal("quest2", SceneKit.Label(Row(2), "TxtQuest"));
+		Assert.True(SceneKit.Shows(Row(2), "FinishMark"));
 		Assert.False(GameObject.Find("HomeMain").GetComponent<HomeButton>().IsVisibleNoticeMark(0));
 	}
 

@@ -9,8 +9,8 @@ using Xunit;
 
 /// <summary>
 /// What the save records need around them: the master data rows they size and reflect against
-/// (normally from asset bundles), the status bar the Init calls refresh, and the record loading that
-/// TitleMain.AssetDataLoad does after the game data is in.
+/// (normally from asset bundles), and the record loading that TitleMain.AssetDataLoad does after the
+/// game data is in.
 /// </summary>
 internal static class SaveWorld
 {
@@ -19,14 +19,12 @@ internal static class SaveWorld
 	internal static void SetMasterData()
 	{
 		ItemData items = new ItemData();
-		for (int id = AppDefine.ITEM_ID_RUNE_COLOR_RED; id <= AppDefine.ITEM_ID_RUNE_COLOR_PERPLE; id++) items.list.Add(Item(id, AppDefine.ITEM_CATEGORY_RUNE));
-		items.list.Add(Item(ITEM_POTION, 2));
-		items.list.Add(Item(ITEM_SWORD, AppDefine.ITEM_CATEGORY_WEAPON));
+		for (int id = AppDefine.ITEM_ID_RUNE_COLOR_RED; id <= AppDefine.ITEM_ID_RUNE_COLOR_PERPLE; id++) items.list.Add(SceneKit.Item(id, AppDefine.ITEM_CATEGORY_RUNE));
+		items.list.Add(SceneKit.Item(ITEM_POTION, 2));
+		items.list.Add(SceneKit.Item(ITEM_SWORD, AppDefine.ITEM_CATEGORY_WEAPON));
 		ItemDataManager.instance.SetItemData(items);
 
-		PlayerBaseData player = new PlayerBaseData();
-		player.list.Add(new PlayerBaseData.Param { m_id = 1, m_hp = 100, m_defence = 3 });
-		PlayerBaseDataManager.instance.SetPlayerBaseData(player);
+		SceneKit.Player(100, 3);
 
 		DungeonData dungeons = new DungeonData();
 		DungeonFloorData floors = new DungeonFloorData();
@@ -41,39 +39,6 @@ internal static class SaveWorld
 		ShopData shop = new ShopData();
 		for (int i = 1; i <= 6; i++) shop.list.Add(new ShopData.Param { m_id = i, m_itemId = ITEM_POTION, m_order = i });
 		ShopDataManager.instance.SetShopData(shop);
-	}
-
-	static ItemData.Param Item(int i_id, int i_category)
-	{
-		ItemData.Param p = new ItemData.Param { m_id = i_id, m_categoryId = i_category };
-		for (int i = 0; i < p.m_materialData.Length; i++) p.m_materialData[i] = new ItemData.Material();
-		return p;
-	}
-
-	/// <summary>The status bar tree UiStatusBar looks up (built inactive, so Awake runs after the fields are set).</summary>
-	internal static void BuildStatusBar()
-	{
-		GameObject root = new GameObject("UiStatusBar");
-		root.SetActive(false);
-		GameObject bar = Child(root, "StatusBar");
-		foreach (string name in new[] { "LabelName", "LabelHP", "LabelMoney", "LabelRune00", "LabelRune01", "LabelRune02", "LabelRune03", "LabelRune04", "LabelTime", "InfinityTime", "LabelGem" })
-			Child(bar, name).AddComponent<UILabel>();
-		Child(bar, "HpAlert").AddComponent<Animation>();
-		Child(Child(bar, "TimeAlert"), "TimeRed").AddComponent<Animation>();
-		GameObject time = Child(bar, "TimeColor");
-		time.AddComponent<UISprite>();
-		time.AddComponent<UiHpGauge>();
-		root.AddComponent<UISprite>();
-		root.AddComponent<UiHpGauge>();
-		root.AddComponent<UiStatusBar>().m_statusBarObj = bar;
-		root.SetActive(true);
-	}
-
-	static GameObject Child(GameObject i_parent, string i_name)
-	{
-		GameObject go = new GameObject(i_name);
-		go.transform.parent = i_parent.transform;
-		return go;
 	}
 
 	/// <summary>The record part of TitleMain.AssetDataLoad: each game record is reset, then loaded when its version is valid and the file exists, else saved.</summary>
@@ -109,7 +74,7 @@ internal static class SaveWorld
 	{
 		Assert.Equal(SceneManager.SCENE_TITLE, BootTests.Boot());
 		SetMasterData();
-		BuildStatusBar();
+		SceneKit.StatusBar(null);		// the record loads refresh it
 		LoadGameRecords();
 	}
 
@@ -324,7 +289,7 @@ public class SaveDataTests : EngineTest
 		Assert.False(version.IsValidSaveDataVersion(0));
 
 		// A saved game whose system record is of an older version.
-		SaveWorld.BuildStatusBar();
+		SceneKit.StatusBar(null);
 		BootTests.Boot();
 		GameManager.instance.UserData.Name = "Runa";
 		SaveDataManager.instance.SystemData.ReflectAppToSaveData();
@@ -335,7 +300,7 @@ public class SaveDataTests : EngineTest
 
 		// Boot resets the system record to defaults and saves it with the version stamped anew.
 		Engine.Reset();
-		SaveWorld.BuildStatusBar();
+		SceneKit.StatusBar(null);
 		Assert.Equal(SceneManager.SCENE_TITLE, BootTests.Boot());
 		Assert.Equal(AppDefine.PLAYER_DEFAULT_NAME, GameManager.instance.UserData.Name);
 		Assert.True(GameManager.instance.IsInitialStartupGame);

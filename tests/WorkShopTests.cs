@@ -9,48 +9,18 @@ public class WorkShopTests : EngineTest
 	UiWorkShop m_ui;
 	GameObject m_grid;
 
-	/// <summary>The workshop tab: four slot buttons, the time skip button, the opening fade and the make list window.</summary>
+	/// <summary>The workshop tab with 3 herbs held, after its opening fade.</summary>
 	void OpenWorkShop()
 	{
 		m_me = HomeTabKit.NewGame(1000);
 		m_me.AddItem(m_me.ItemList, HomeTabKit.HERB, 3);
 		HomeTabKit.Common();
-		HomeController ctrl;
-		GameObject tab = HomeTabKit.Tab("WorkShop", out ctrl);
-		GameObject root = HomeTabKit.TabRoot(tab);
-		GameObject panel = root.transform.FindChild("Panel").gameObject;
-		HomeTabKit.Go("Anm", panel, typeof(Animation));
-		HomeTabKit.Go("daughter", HomeTabKit.Go("Open", panel, typeof(UIWidget), typeof(FadeAnim)));
-		GameObject win = HomeTabKit.Go("WinMiddle", panel);
-		HomeTabKit.Button("ButtonX", win);
-		m_grid = HomeTabKit.List(win, "ScrollPanel");
-		m_ui = tab.AddComponent<UiWorkShop>();
-		m_ui.m_root = root;
-		m_ui.m_gridObjPath = "Panel/WinMiddle/ScrollPanel/Grid";
-		m_ui.m_compositButton = new GameObject[AppDefine.COMPOSIT_SLOT_NUM];
-		for (int i = 0; i < m_ui.m_compositButton.Length; i++)
-		{
-			GameObject slot = HomeTabKit.Button("Slot" + i, panel, "TxtNameComposing", "TxtTime", "TxtNameFinished");
-			HomeTabKit.Go("MeterColor", HomeTabKit.Go("TimeMeterBase", slot, typeof(UISprite)), typeof(UISprite));
-			HomeTabKit.Go("Icon", slot, typeof(UISprite));
-			HomeTabKit.Go("FinishMark", slot, typeof(UISprite));
-			HomeTabKit.Go("Emitter", HomeTabKit.Go("Pot", slot, typeof(UISprite)), typeof(EffectEmitterController2D))
-				.GetComponent<EffectEmitterController2D>().m_emitter = new EffectEmitter2D[0];
-			m_ui.m_compositButton[i] = slot;
-		}
-		m_ui.m_expressButton = HomeTabKit.Button("Express", panel);
-		tab.AddComponent<WorkShopMain>();
-		HomeTabKit.Activate<WorkShopMain>(tab, ctrl);
-		FadeAnim open = panel.transform.FindChild("Open").GetComponent<FadeAnim>();
+		m_ui = SceneKit.OpenTab(SceneKit.WorkShopTab);
+		m_grid = m_ui.m_root.transform.FindChild(m_ui.m_gridObjPath).gameObject;
+		FadeAnim open = m_ui.m_root.transform.FindChild("Panel/Open").GetComponent<FadeAnim>();
 		StepUntil(() => open.IsPlaying());
 		StepUntil(() => !open.IsPlaying());
 		Engine.Run(3);
-	}
-
-	int Have(int i_id)
-	{
-		UserData.ItemInfo info = m_me.GetItemInfo(m_me.ItemList, i_id);
-		return info == null ? 0 : info.HaveNum;
 	}
 
 	[Fact]
@@ -59,24 +29,24 @@ public class WorkShopTests : EngineTest
 		OpenWorkShop();
 		CompositSlotInfo slot = m_me.CompositSlotList[0];
 		// Buttons: the time skip first, then the shown slots (slot 1 empty, slot 2 locked for sale).
-		HomeTabKit.Tap(m_ui.GetButton(1));
-		Assert.Equal(2, HomeTabKit.Rows(m_grid).Count);
+		SceneKit.Tap(m_ui.GetButton(1));
+		Assert.Equal(2, SceneKit.Rows(m_grid).Count);
 
 		// The elixir needs 5 herbs and 3 are held: the dialog only has OK, and nothing is spent.
-		HomeTabKit.Tap(HomeTabKit.Rows(m_grid)[1]);
+		SceneKit.Tap(SceneKit.Rows(m_grid)[1]);
 		Assert.Null(DialogWindowManager.instance.GetButton(DialogWindowManager.eButton.YES));
-		HomeTabKit.TapDialog(DialogWindowManager.eButton.C);
+		SceneKit.TapDialog(DialogWindowManager.eButton.C);
 		Assert.Equal(1000, m_me.GameMoney);
-		Assert.Equal(3, Have(HomeTabKit.HERB));
+		Assert.Equal(3, SceneKit.Have(HomeTabKit.HERB));
 		Assert.Equal(AppDefine.COMPOSIT_SLOT_STATE_EMPTY, slot.SlotState);
 
 		// The potion (2 herbs, 50G, 60 s): price and materials spent, the slot starts its timer, the game is saved.
-		HomeTabKit.Tap(HomeTabKit.Rows(m_grid)[0]);
-		HomeTabKit.TapDialog(DialogWindowManager.eButton.YES);
+		SceneKit.Tap(SceneKit.Rows(m_grid)[0]);
+		SceneKit.TapDialog(DialogWindowManager.eButton.YES);
 		Assert.Equal(AppDefine.COMPOSIT_SLOT_STATE_USE, slot.SlotState);
 		Assert.Equal(HomeTabKit.POTION, slot.MakeItemId);
 		Assert.Equal(950, m_me.GameMoney);
-		Assert.Equal(1, Have(HomeTabKit.HERB));
+		Assert.Equal(1, SceneKit.Have(HomeTabKit.HERB));
 		Assert.True(File.Exists(Path.Combine(m_saveDir, "game_home.dat")));
 		Engine.Run(3);
 		Assert.Equal(AppDefine.COMPOSIT_SLOT_STATE_USE, slot.SlotState);
@@ -89,11 +59,11 @@ public class WorkShopTests : EngineTest
 		Assert.Equal(AppDefine.COMPOSIT_SLOT_STATE_FINISH, slot.SlotState);
 
 		// Tapping the finished slot takes the potion and empties the slot.
-		HomeTabKit.Tap(m_ui.GetButton(1));
-		Assert.Equal(1, Have(HomeTabKit.POTION));
+		SceneKit.Tap(m_ui.GetButton(1));
+		Assert.Equal(1, SceneKit.Have(HomeTabKit.POTION));
 		Assert.Equal(AppDefine.COMPOSIT_SLOT_STATE_EMPTY, slot.SlotState);
 		Assert.Equal(0, slot.MakeItemId);
-		HomeTabKit.TapDialog(DialogWindowManager.eButton.C);
+		SceneKit.TapDialog(DialogWindowManager.eButton.C);
 		Assert.False(DialogWindowManager.instance.IsOpen());
 	}
 
