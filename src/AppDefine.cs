@@ -150,11 +150,11 @@ public static class AppDefine
 	public const int	MONSTER_DROP_ITEM_NUM				= 9999;
 
 	// クエスト
-	public const int	QUEST_CATEGORY_DUNGEON	= 0;
-	public const int	QUEST_CATEGORY_MONSTER	= 1;
-	public const int	QUEST_CATEGORY_ITEM		= 2;
-	public const int	QUEST_CATEGORY_OTHER	= 3;
-	public const int	QUEST_CATEGORY_NUM		= 4;
+	public const int	QUEST_CATEGORY_DUNGEON	= 1;	// UiQuest's icon names: entry 0 is empty
+	public const int	QUEST_CATEGORY_MONSTER	= 2;
+	public const int	QUEST_CATEGORY_ITEM		= 3;
+	public const int	QUEST_CATEGORY_OTHER	= 4;
+	public const int	QUEST_CATEGORY_NUM		= 5;	// arrays indexed by category
 	public const int	QUEST_STATE_WAIT			= 0;
 	public const int	QUEST_STATE_PROGRESS_NEW	= 1;
 	public const int	QUEST_STATE_PROGRESS		= 2;

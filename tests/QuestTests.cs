@@ -50,6 +50,8 @@ public class QuestTests : EngineTest
 		Assert.True(SceneKit.Shows(Row(0), "RedMark"));
 		Assert.False(SceneKit.Shows(Row(1), "RedMark"));
 		Assert.NotNull(Row(3));
+		Assert.Equal("icon_dungeon", Row(0).transform.FindChild("CategoryIcon").GetComponent<UISprite>().spriteName);
+		Assert.Equal("icon_other", Row(3).transform.FindChild("CategoryIcon").GetComponent<UISprite>().spriteName);
 
 		// The dungeon quests: cleared first, then in progress with its count; quest 3 waits on quest 2.
 		SceneKit.Tap(Row(0));
