@@ -1018,6 +1018,7 @@ public class VirtualMoneyShopController : VirtualMoneyControllerBase<VirtualMone
 
 		if ( m_bEnableSave )
 		{
+			SingletonMono<SaveDataManager>.instance.GameCommon.ReflectAppToSaveData();
 			SingletonMono<SaveDataManager>.instance.GameCommon.Save( true );
 		}
 	}

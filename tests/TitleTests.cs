@@ -122,6 +122,7 @@ public class TitleTests : EngineTest
 		string sku = VirtualMoneyTests.PRODUCT_ID + 50;
 		BootTests.Boot();
 		BuildTitle();
+		TxHome.NewGame(SceneKit.Dungeons(SceneKit.Dungeon(1, 1)));
 		BillingStoreData store = new BillingStoreData();
 		store.list.Add(new BillingStoreData.Param { m_id = 1, m_code = sku });
 		BillingStoreDataManager.instance.SetData(store);
@@ -142,5 +143,16 @@ public class TitleTests : EngineTest
 			Assert.Equal(gems + 50, GameManager.instance.UserData.VirtualMoney);
 		}
 		Assert.Equal((gems + 50).ToString(), SceneKit.StatusLabel("LabelGem"));
+
+		// The settle saved the common record: the next launch loads the gems as Title does.
+		Engine.Reset();
+		BootTests.Boot();
+		SceneKit.CommonObjects();
+		TxHome.NewGame(SceneKit.Dungeons(SceneKit.Dungeon(1, 1)));
+		SaveDataGameCommon common = SaveDataManager.instance.GameCommon;
+		common.InitSaveData();
+		Assert.True(common.Load());
+		common.ReflectSaveDataToApp();
+		Assert.Equal(gems + 50, GameManager.instance.UserData.VirtualMoney);
 	}
 }
