@@ -58,6 +58,9 @@ public class WorkShopMain : HomeMainBase {
 		m_homeCtrl.EnableAdGetPoint = false;
 		ui.SetActiveBackGroundOnly(true);
 		ui.PlayScrollText("h_0300");
+		if (HomeUtil.IsEnableTapjoy(m_homeCtrl)) {
+			m_homeCtrl.TapjoyController.RequestWorkShopSkipTime(0);
+		}
 		m_updateState = UpdateWaitFadeIn;
 	}
 

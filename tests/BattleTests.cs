@@ -34,7 +34,7 @@ internal static class BattleWorld
 	internal static EnemyData MeetEnemy()
 	{
 		DungeonWorld.Step(DungeonWorld.ReadyToMove);
-		DungeonWorld.PoolMonsterAsset();
+		SceneKit.MonsterBundle(DungeonWorld.MonsterId);
 		EnemyData enemy = GameManager.instance.DungeonDataInfo.Map.EnemyDataList[0];
 		DungeonWorld.WalkTo(enemy.Position.X, enemy.Position.Y);
 		DungeonWorld.Step(() => DungeonWorld.MainState == "BATTLE");
@@ -61,6 +61,9 @@ public class BattleTests : EngineTest
 		Assert.Equal(200, enemy.HP);
 
 		DungeonWorld.Step(BattleWorld.WaitsForRunes);
+		// The monster's picture, loaded from its bundle in the save folder, shows on the enemy.
+		UISprite picture = GameObject.Find("Monster/MonsterNull/MonsterPicture").GetComponent<UISprite>();
+		Assert.Equal(("Monster001", "Monster001"), (picture.atlas.replacement.name, picture.spriteName));
 		int turns = info.TurnNum;
 		int redRunes = user.RuneDataArray[0].ItemInfo.HaveNum;
 		for (int i = 0; i < 3; i++) BattleWorld.PickRune(1);

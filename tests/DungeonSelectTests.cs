@@ -1,14 +1,18 @@
 using System;
+using System.IO;
+using StandIn.GameServer;
 using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
 
 public class DungeonSelectTests : EngineTest
 {
+	GameServer m_server;
+
 	/// <summary>A new game with these dungeons (dungeon 1 open, as a new game has it), cleared as given, opened at Home.</summary>
 	void Home(DungeonData i_dungeons, params int[] i_clearCounts)
 	{
-		StartServer();
+		m_server = StartServer();
 		BootTests.Boot();
 		SceneKit.CommonObjects();
 		TxHome.NewGame(i_dungeons);
@@ -18,8 +22,29 @@ public class DungeonSelectTests : EngineTest
 
 	static GameObject Row(int i_index) { return GameObject.Find("UiHome/DungeonSelect/Panel/Scroll View/Grid/Row_" + i_index); }
 
+	/// <summary>The server's content (in the test's own folder): the game data version file of this app version.</summary>
+	void ServerDataVersion(int i_version)
+	{
+		m_server.ContentFolder = Path.Combine(m_saveDir, "ServerContent");
+		string text = Path.Combine(m_server.ContentFolder, "Android", AppDefine.APP_VERSION, "Text");
+		Directory.CreateDirectory(text);
+		File.WriteAllText(Path.Combine(text, "AssetBundleVersion.unity3d"), i_version.ToString());
+	}
+
+	/// <summary>Yes on the pick's question, then frames until a scene loads; gives its name.</summary>
+	static string Enter(int i_row, Action i_whileWaiting = null)
+	{
+		string level = null;
+		Engine.LevelLoaded += name => level = name;
+		SceneKit.Tap(Row(i_row));
+		SceneKit.ClickDialog("ButtonR");
+		if (i_whileWaiting != null) i_whileWaiting();
+		SceneKit.StepUntil(() => level != null);
+		return level;
+	}
+
 	[Fact]
-	public void DungeonSelect_ListsOpenDungeonsAndAsksBeforeEntering()
+	public void DungeonSelect_ListsOpenDungeonsAsksAndEntersThePickedOne()
 	{
 		Home(SceneKit.Dungeons(SceneKit.Dungeon(1, 1), SceneKit.Dungeon(2, 1)), 1);
 
@@ -39,19 +64,27 @@ public class DungeonSelectTests : EngineTest
 		Engine.Run(3);
 		Assert.False(DialogWindowManager.instance.IsOpen());
 
-		// Yes checks the game data version first: with no asset bundle content the check fails into the
-		// network error, and OK returns to the list without entering.
-		SceneKit.Tap(Row(1));
-		SceneKit.ClickDialog("ButtonR");
-		StepUntil(() => SceneKit.DialogText("Txt") == AppStringDefine.TEXT_NETWORK_ERROR);
-		Assert.All(Engine.Exceptions, e => Assert.StartsWith("WWW download had an error", e.Message));
-		Engine.Exceptions.Clear();
-		SceneKit.ClickDialog("ButtonC");
-		Engine.Run(3);
-		Assert.False(DialogWindowManager.instance.IsOpen());
-		Assert.Equal(SceneManager.SCENE_HOME, SceneManager.instance.CurrentSceneName);
-		SceneKit.Tap(Row(0));
-		Assert.Equal("dungeon2 10F?", SceneKit.DialogText("Txt"));
+		// Yes checks the game data version on the server first: the version the save holds enters the
+		// picked dungeon at its first floor.
+		ServerDataVersion(GameManager.instance.UserData.AssetBundleVersion);
+		Assert.Equal(SceneManager.SCENE_DUNGEON, Enter(1));
+		Assert.Equal((1, 1), (GameManager.instance.DungeonDataInfo.DungeonId, GameManager.instance.DungeonDataInfo.FloorNum));
+	}
+
+	[Fact]
+	public void DungeonSelect_NewerGameDataOnTheServerSendsToTitle()
+	{
+		Home(SceneKit.Dungeons(SceneKit.Dungeon(1, 1)));
+		int version = GameManager.instance.UserData.AssetBundleVersion;
+		ServerDataVersion(version + 1);
+
+		// The notice (h_0104) is shown; its OK changes to Title, the save's version left for Title's download.
+		Assert.Equal(SceneManager.SCENE_TITLE, Enter(0, () =>
+		{
+			StepUntil(() => SceneKit.DialogText("Txt") == "h_0104");
+			SceneKit.ClickDialog("ButtonC");
+		}));
+		Assert.Equal(version, GameManager.instance.UserData.AssetBundleVersion);
 	}
 
 	[Fact]

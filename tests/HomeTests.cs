@@ -12,9 +12,9 @@ internal static class TxHome
 	/// <summary>Master rows as Title's data load hands them to the managers, then a new game as the save loads make it.</summary>
 	internal static void NewGame(DungeonData i_dungeons, QuestData i_quests = null, ItemData i_items = null)
 	{
-		// Serial code and ad offer periods: over.
+		// Serial code and ad offer periods: over; the ad points notice.
 		SceneKit.Texts(new[] { "h_", "c_" }, 10000, "c_9800", "2000/1/1", "c_9801", "2000/1/1", "c_9802", "2000/1/1", "c_9803", "2000/1/1",
-			"h_0101", "{0}F", "h_0103", "{0} {1}F?");
+			"h_0101", "{0}F", "h_0103", "{0} {1}F?", "c_1500", "{0} ad points");
 		DungeonDataManager.instance.SetDungeonData(i_dungeons);
 		QuestDataManager.instance.SetQuestData(i_quests ?? new QuestData());
 		ItemDataManager.instance.SetItemData(i_items ?? new ItemData());

@@ -174,13 +174,15 @@ internal static class SceneKit
 		UnityEngine.Object.DontDestroyOnLoad(common);
 		GameObject panel = Go(common, "UiCommon/PanelWindow");
 
-		GameObject small = Go(panel, "WindowSmall");
-		Go(small, "Black");
-		Window(small, Buttons(small, "ButtonL", "ButtonR", "ButtonX", "ButtonC", "ButtonBuy"), new[] { "Txt" }, 3);
+		SmallWindow(panel);
 
 		GameObject large = Go(panel, "WindowLarge");
-		foreach (string name in new[] { "Monster", "MonsterGraphic", "TitLine", "Icon" }) Go(large, name);
-		Window(large, Buttons(large, "ButtonL", "ButtonR", "ButtonX", "ButtonC"), new[] { "Txt", "TitTxt", "TxtEat" }, 1);
+		foreach (string name in new[] { "MonsterGraphic", "TitLine", "Icon" }) Go(large, name);
+		// The monster detail: its panel is a button holding the picture (a sprite on a placeholder atlas), and its texts.
+		GameObject monster = Button(large, "Monster/MonsterBase");
+		Add<UISprite>(monster, "MonsterIcon").atlas = Add<UIAtlas>(large, "Monster/Atlas");
+		Window(large, new List<GameObject>(Buttons(large, "ButtonL", "ButtonR", "ButtonX", "ButtonC")) { monster }.ToArray(),
+			new[] { "Txt", "TitTxt", "TxtEat", "Monster/StatusTxt", "Monster/DungeonTxt", "Monster/KillNo", "Monster/DropTxt", "Monster/MonsterTxt" }, 1);
 
 		GameObject middle = Go(panel, "WindowMiddle");
 		Add<UISlider>(middle, "Shop/Slider");
@@ -218,6 +220,14 @@ internal static class SceneKit
 		GameObject[] effects = new GameObject[i_effects];
 		for (int i = 0; i < i_effects; i++) effects[i] = Emitter(i_go, "Effect" + i).gameObject;
 		return AddConfigured<DialogWindow>(i_go, w => { w.m_buttonObj = i_buttons; w.m_textObj = texts; w.m_effectObj = effects; });
+	}
+
+	/// <summary>The small dialog window (WindowSmall: buttons, the text Txt, three effects), as PanelWindow and the PanelWindowS prefab hold it.</summary>
+	internal static DialogWindow SmallWindow(GameObject i_parent)
+	{
+		GameObject small = Go(i_parent, "WindowSmall");
+		Go(small, "Black");
+		return Window(small, Buttons(small, "ButtonL", "ButtonR", "ButtonX", "ButtonC", "ButtonBuy"), new[] { "Txt" }, 3);
 	}
 
 	/// <summary>The status bar (name, money, gems, HP, runes, time) with its gauges and alerts, under parent or as a root.</summary>
@@ -541,6 +551,15 @@ internal static class SceneKit
 		PlayerBaseDataManager.instance.SetPlayerBaseData(player);
 	}
 
+	// ---- asset bundles ----
+
+	/// <summary>The monster's picture bundle as the game data download leaves it in the save folder (AssetBundle/Monster001.unity3d): a blank atlas.</summary>
+	internal static void MonsterBundle(int i_id)
+	{
+		System.IO.Directory.CreateDirectory(AppUtil.GetPathAssetBundleFolder());
+		System.IO.File.WriteAllText(AppUtil.GetPathAssetBundleFolder() + string.Format("Monster{0:D3}.unity3d", i_id), "UIAtlas");
+	}
+
 	/// <summary>A new game as the program makes it from the master rows.</summary>
 	internal static UserData NewGame()
 	{
@@ -552,4 +571,13 @@ internal static class SceneKit
 		gm.InitGameDungeonData();
 		return gm.UserData;
 	}
+}
+
+/// <summary>
+/// The children of the PanelWindowS prefab (DialogWindowManager.OpenEx's own copy of the small dialog, used by the
+/// ad points notice): its WindowSmall. Listed first in a test's PanelWindowS.prefab, before the UIPanel OpenEx sets.
+/// </summary>
+public class PanelWindowSPrefabTree : MonoBehaviour
+{
+	void Awake() { SceneKit.SmallWindow(gameObject); }
 }

@@ -11,7 +11,7 @@ internal static class SystemKit
 {
 	internal static MonsterData.Param Monster(int i_id, string i_name, int i_bookNumber)
 	{
-		return new MonsterData.Param { m_id = i_id, m_name = i_name, m_bookNumber = i_bookNumber, m_imageName = "mon" + i_id };
+		return new MonsterData.Param { m_id = i_id, m_name = i_name, m_bookNumber = i_bookNumber, m_imageName = "mon" + i_id, m_explanation = "About " + i_name };
 	}
 
 	// Master rows the Title scene would load, and the game data made from them.
@@ -26,6 +26,9 @@ internal static class SystemKit
 		drops.list.Add(new MonsterDropItemTableData.Param { m_id = 0, m_detail = new[] {
 			new MonsterDropItemTableData.Detail(), new MonsterDropItemTableData.Detail(), new MonsterDropItemTableData.Detail() } });
 		MonsterDataManager.instance.SetMonsterDropItemTableData(drops);
+		MonsterStrengthCriteriaData strength = new MonsterStrengthCriteriaData();
+		for (int i = 0; i < AppDefine.MONSTER_STRENGTH_CRITERIA_KIND_NUM; i++) strength.list.Add(new MonsterStrengthCriteriaData.Param { m_range = new[] { 0, 100, 200, 300, 400 } });
+		MonsterDataManager.instance.SetMonsterStrengthCriteriaData(strength);
 		ItemDataManager.instance.SetItemData(new ItemData());
 		SceneKit.Player(100);
 		GameManager.instance.CreateData();
@@ -36,6 +39,7 @@ internal static class SystemKit
 	internal static string[] SystemTexts = {
 		"h_0500", "System", "h_0501", "Picture book", "h_0502", "Options", "h_0517", "Change name", "h_0503", "Help",
 		"h_0504", "Terms", "h_0505", "Contact", "h_0506", "No.{0}", "h_0514", "???",
+		"h_0511", "Defeated {0}", "h_0512", "{0}: {1}", "h_0513", "*", "h_0515", "HP{0} ATK{1} DEF{2}", "h_0516", "In {0}",
 		"c_9900", "help.html", "c_9901", "terms.html", "c_9902", "contact.html" };
 }
 
@@ -206,5 +210,17 @@ public class SystemMenuTests : EngineTest
 		SceneKit.Tap(Row(MENU, 0));
 		Assert.Equal("Slime", name(2));
 		Assert.False(Row(grid, 2).GetComponent<CommonButton>().IsIgnore);
+
+		// A defeated entry opens its detail, the picture loaded from its bundle in the save folder; X closes it.
+		SceneKit.MonsterBundle(1);
+		SceneKit.Tap(Row(grid, 2));
+		StepUntil(() => !DialogWindowManager.instance.IsLoadingMonsterImage);
+		Assert.Equal(new[] { "Slime", "HP* ATK* DEF*", "Defeated 1", "About Slime" },
+			Array.ConvertAll(new[] { "TitTxt", "Monster/StatusTxt", "Monster/KillNo", "Monster/MonsterTxt" }, SceneKit.DialogText));
+		UISprite icon = GameObject.Find(SceneKit.PANEL_WINDOW + "WindowLarge/Monster/MonsterBase/MonsterIcon").GetComponent<UISprite>();
+		Assert.Equal(("mon1", "mon1"), (icon.atlas.replacement.name, icon.spriteName));
+		SceneKit.Tap(SceneKit.DialogButton("WindowLarge", "ButtonX"));
+		Assert.Null(GameObject.Find(SceneKit.PANEL_WINDOW + "WindowLarge"));
+		Assert.Equal("Golem", name(1));
 	}
 }

@@ -1,3 +1,4 @@
+using System.IO;
 using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
@@ -57,5 +58,39 @@ public class TapjoyTests : EngineTest
 		ctrl.UpdateTapjoy();
 		Assert.False(ctrl.IsUpdate || ctrl.IsExistContents || ctrl.IsErrorPlacement);
 		Assert.False(loading.activeSelf);
+	}
+
+	[Fact]
+	public void Tapjoy_HomeCreditsAdPointsAsGemsWithANotice()
+	{
+		StartServer();
+		BootTests.Boot();
+		SceneKit.CommonObjects();
+		File.WriteAllText(Path.Combine(OwnResources(), "Prefabs", "PanelWindowS.prefab"), "PanelWindowSPrefabTree\nUIPanel\n");
+		TxHome.NewGame(SceneKit.Dungeons(SceneKit.Dungeon(1, 1)));
+		// 35 points earned on the ad service, on top of what it holds now (kept across runs).
+		TapjoyManager tm = TapjoyManager.instance;
+		tm.RequestConnect();
+		tm.RequestUpdatePoint();
+		int start = tm.TotalPoint, gems = GameManager.instance.UserData.VirtualMoney + start + 35;
+		tm.RequestAwardPoint(35);
+
+		// Home fetches them, spends them on the service and credits them as gems, then shows the count in a notice over the tab.
+		TxHome.Open();
+		GameObject notice = null;
+		StepUntil(() => (notice = GameObject.Find("UiCommon/PanelWindowS(Clone)/WindowSmall")) != null, 300);
+		Assert.Equal((start + 35) + " ad points", SceneKit.Label(notice, "Txt"));
+		Assert.Equal(gems, GameManager.instance.UserData.VirtualMoney);
+		Assert.Equal(gems.ToString("#,0"), SceneKit.StatusLabel("LabelGem"));
+		Assert.False(TxHome.TabButton(0).GetComponent<UIButton>().enabled);
+		tm.RequestUpdatePoint();
+		Assert.Equal(0, tm.TotalPoint);
+
+		// Its OK closes it; the tab takes taps again (a dungeon pick asks first).
+		SceneKit.Tap(notice.transform.FindChild("Button/ButtonC").gameObject);
+		Assert.Null(GameObject.Find("PanelWindowS(Clone)"));
+		SceneKit.Tap(GameObject.Find("UiHome/DungeonSelect/Panel/Scroll View/Grid/Row_0"));
+		Assert.Equal("dungeon1 5F?", SceneKit.DialogText("Txt"));
+		tm.RequestAwardPoint(start);
 	}
 }

@@ -1,4 +1,5 @@
 using System.IO;
+using TapjoyUnity;
 using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
@@ -96,6 +97,21 @@ public class WorkShopTests : EngineTest
 		Assert.Equal(HomeDefine.MAKE_CONDITION_BIT_NOT_ENOUGH_MONEY, HomeUtil.EnableMakeItem(potion, m_me.ItemList));
 		m_me.SubItem(m_me.ItemList, HomeTabKit.HERB, 1);
 		Assert.Equal(HomeDefine.MAKE_CONDITION_BIT_NOT_ENOUGH_MONEY | HomeDefine.MAKE_CONDITION_BIT_NOT_ENOUGH_MATERIAL, HomeUtil.EnableMakeItem(potion, m_me.ItemList));
+	}
+
+	[Fact]
+	public void WorkShop_RequestsItsAdPlacementWhenItOpens()
+	{
+		StartServer();
+		BootTests.Boot();
+		SceneKit.CommonObjects();
+		TxHome.NewGame(SceneKit.Dungeons(SceneKit.Dungeon(1, 1)));
+		// With the ad offers open, Home requests the home tab's placement as it starts and the workshop its own as it opens.
+		TextDataManager.instance.GetTextData("c_9803").m_text = "2099/12/31";
+		TxHome.Open();
+		Assert.Equal("HomePlacementFreeGem", TJPlacement.StandInLastRequested);
+		SceneKit.Tap(TxHome.TabButton((int)HomeDefine.eState.WORK_SHOP));
+		Assert.Equal("WorkShopPlacementSkipTime", TJPlacement.StandInLastRequested);
 	}
 
 	static ItemData.Param Item(ItemData.Param i_item, int i_createTime)

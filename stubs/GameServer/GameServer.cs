@@ -1,8 +1,11 @@
-// Stand-in for the game server the program talks to (API key, server time, serial code check).
+// Stand-in for the game server the program talks to (API key, server time, serial code check, asset bundle files).
 // Plain HTTP on 127.0.0.1; the engine stand-in's WWW reaches it through UNITY_WWW_REDIRECT.
+// GET /AssetBundle/<path> gives the file <ContentFolder>/<path> as the real server's asset bundle port gives its
+// bundles; with no content folder (the default) or no such file, 404.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Security.Cryptography;
@@ -35,6 +38,9 @@ namespace StandIn.GameServer
 		HttpListener listener;
 
 		public string BaseUrl { get; private set; }
+
+		// Folder whose files are served under /AssetBundle/ (null: none).
+		public string ContentFolder { get; set; }
 
 		public void Start()
 		{
@@ -91,9 +97,13 @@ namespace StandIn.GameServer
 		void Handle(HttpListenerContext ctx)
 		{
 			int status = 200;
-			string body;
+			string body = null;
+			byte[] file = null;
 			try {
-				switch (ctx.Request.Url.AbsolutePath) {
+				string path = ctx.Request.Url.AbsolutePath;
+				string content = path.StartsWith("/AssetBundle/") ? ContentFile(Uri.UnescapeDataString(path.Substring("/AssetBundle/".Length))) : null;
+				if (content != null) file = File.ReadAllBytes(content);
+				else switch (path) {
 				case "/api/key":
 					body = NewKey() + "\n" + NewKey();
 					break;
@@ -112,15 +122,23 @@ namespace StandIn.GameServer
 				body = ERR_OTHER;
 			}
 			try {
-				byte[] bytes = Encoding.UTF8.GetBytes(body);
+				byte[] bytes = file ?? Encoding.UTF8.GetBytes(body);
 				ctx.Response.StatusCode = status;
-				ctx.Response.ContentType = "text/plain; charset=utf-8";
+				ctx.Response.ContentType = file != null ? "application/octet-stream" : "text/plain; charset=utf-8";
 				ctx.Response.ContentLength64 = bytes.Length;
 				ctx.Response.OutputStream.Write(bytes, 0, bytes.Length);
 				ctx.Response.Close();
 			} catch (Exception) {
 				// client gone
 			}
+		}
+
+		// The content folder's file at the relative path, or null when there is no folder or no such file.
+		string ContentFile(string relative)
+		{
+			if (string.IsNullOrEmpty(ContentFolder)) return null;
+			string full = Path.Combine(ContentFolder, relative);
+			return File.Exists(full) ? full : null;
 		}
 
 		static string NewKey()

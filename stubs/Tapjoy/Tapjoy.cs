@@ -1,6 +1,7 @@
 // Stand-in for the Tapjoy SDK (TapjoyUnity: Tapjoy, TJPlacement, TJActionRequest), the offer wall and ad currency
 // service: plain. Connect succeeds; the currency balance changes only by AwardCurrency and SpendCurrency (spending
-// more than the balance fails); placements have no content. Replies are raised at once, inside the call.
+// more than the balance fails); placements have no content. Replies are raised at once, inside the call. The name of
+// the last placement whose content request reached the service (connected) is kept, as the service would see it.
 using System;
 using UnityEngine;
 
@@ -80,6 +81,8 @@ namespace TapjoyUnity
 
 		readonly string m_name;
 
+		public static string StandInLastRequested { get; private set; }
+
 		TJPlacement(string i_name) { m_name = i_name; }
 
 		public static TJPlacement CreatePlacement(string placementName) { return new TJPlacement(placementName); }
@@ -91,6 +94,7 @@ namespace TapjoyUnity
 		public void RequestContent()
 		{
 			if (!Tapjoy.IsConnected) { if (OnRequestFailure != null) OnRequestFailure(this, "not connected"); return; }
+			StandInLastRequested = m_name;
 			if (OnRequestSuccess != null) OnRequestSuccess(this);
 		}
 

@@ -25,13 +25,19 @@ namespace UnityEngine
 		{
 			string file = Path.Combine(Root, path + ".prefab");
 			if (!File.Exists(file)) return Blank(path);
-			GameObject template = new GameObject(Path.GetFileName(path), false);
-			foreach (string raw in File.ReadAllLines(file))
+			return Template(Path.GetFileName(path), File.ReadAllLines(file), "Resources.Load(" + path + ")");
+		}
+
+		// A template GameObject out of the scene with one component per line (a type full name; '#' starts a comment).
+		internal static GameObject Template(string name, string[] lines, string source)
+		{
+			GameObject template = new GameObject(name, false);
+			foreach (string raw in lines)
 			{
 				string line = raw.Trim();
 				if (line.Length == 0 || line.StartsWith("#")) continue;
 				Type type = FindType(line);
-				if (type == null) throw new UnityException("Resources.Load(" + path + "): unknown component type " + line);
+				if (type == null) throw new UnityException(source + ": unknown component type " + line);
 				template.AddComponent(type);
 			}
 			return template;

@@ -2,9 +2,13 @@
 // WWW really fetches with HttpClient on a background task (file:// URLs read the file). UNITY_WWW_REDIRECT, when set
 // (e.g. http://127.0.0.1:5123), replaces scheme://host:port of every http(s) URL, keeping path and query.
 // Only loopback hosts are contacted; any other host ends with an error, as if it could not be resolved.
-// Asset bundles are not rebuilt: an AssetBundle only holds its name and loads nothing (Load gives null, mainAsset is
-// null); Caching is always ready and CleanCache succeeds.
+// Asset bundles are not rebuilt: any finished WWW without error gives an AssetBundle holding the fetched bytes as
+// text. Its mainAsset is a TextAsset of that text; Load/LoadAsync of a GameObject asset gives a blank placeholder
+// template named after the asset, built from the text's lines as Resources.Load builds a .prefab (one component type
+// a line); other asset types (e.g. the game data tables) give null. Unload(true) also destroys what it loaded.
+// Caching is always ready and CleanCache succeeds.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Net.Http;
 using System.Threading.Tasks;
@@ -16,19 +20,15 @@ namespace UnityEngine
 		static readonly HttpClient s_client = new HttpClient(new HttpClientHandler { UseProxy = false }) { Timeout = TimeSpan.FromSeconds(30) };
 
 		readonly string m_url;
-		readonly bool m_bundle;
 		volatile bool m_isDone;
 		byte[] m_bytes = new byte[0];
 		string m_error;
 		bool m_disposed;
 		AssetBundle m_assetBundle;
 
-		public WWW(string url) : this(url, false) { }
-
-		WWW(string url, bool bundle)
+		public WWW(string url)
 		{
 			m_url = url;
-			m_bundle = bundle;
 			string target = Redirect(url);
 			Task.Run(async () =>
 			{
@@ -59,7 +59,7 @@ namespace UnityEngine
 			return redirect.TrimEnd('/') + uri.PathAndQuery;
 		}
 
-		public static WWW LoadFromCacheOrDownload(string url, int version) { return new WWW(url, true); }
+		public static WWW LoadFromCacheOrDownload(string url, int version) { return new WWW(url); }
 
 		public string url { get { return m_url; } }
 		public bool isDone { get { return m_isDone; } }
@@ -71,8 +71,8 @@ namespace UnityEngine
 		{
 			get
 			{
-				if (m_assetBundle == null && m_bundle && m_isDone && m_error == null && !m_disposed)
-					m_assetBundle = new AssetBundle { name = Path.GetFileNameWithoutExtension(new Uri(m_url, UriKind.RelativeOrAbsolute).IsAbsoluteUri ? new Uri(m_url).AbsolutePath : m_url) };
+				if ((object)m_assetBundle == null && m_isDone && m_error == null && !m_disposed)
+					m_assetBundle = new AssetBundle(text) { name = Path.GetFileNameWithoutExtension(new Uri(m_url, UriKind.RelativeOrAbsolute).IsAbsoluteUri ? new Uri(m_url).AbsolutePath : m_url) };
 				return m_assetBundle;
 			}
 		}
@@ -82,16 +82,32 @@ namespace UnityEngine
 
 	public sealed class AssetBundle : Object
 	{
-		public Object mainAsset { get { return null; } }
-		public Object Load(string name) { return null; }
-		public Object Load(string name, Type type) { return null; }
-		public AssetBundleRequest LoadAsync(string name, Type type) { return new AssetBundleRequest { m_isDone = true, m_progress = 1f }; }
-		public void Unload(bool unloadAllLoadedObjects) { StandIn.Engine.DestroyNow(this); }
+		readonly string m_text;
+		readonly List<Object> m_loaded = new List<Object>();
+
+		internal AssetBundle(string text) { m_text = text; }
+
+		public Object mainAsset { get { return new TextAsset(m_text) { name = name }; } }
+		public Object Load(string name) { return Load(name, typeof(GameObject)); }
+		public Object Load(string name, Type type)
+		{
+			if (!type.IsAssignableFrom(typeof(GameObject))) return null;
+			GameObject template = Resources.Template(name, m_text.Split('\n'), "AssetBundle " + this.name);
+			m_loaded.Add(template);
+			return template;
+		}
+		public AssetBundleRequest LoadAsync(string name, Type type) { return new AssetBundleRequest { m_asset = Load(name, type), m_isDone = true, m_progress = 1f }; }
+		public void Unload(bool unloadAllLoadedObjects)
+		{
+			if (unloadAllLoadedObjects) foreach (Object o in m_loaded) StandIn.Engine.DestroyNow(o);
+			StandIn.Engine.DestroyNow(this);
+		}
 	}
 
 	public sealed class AssetBundleRequest : AsyncOperation
 	{
-		public Object asset { get { return null; } }
+		internal Object m_asset;
+		public Object asset { get { return m_asset; } }
 	}
 
 	public static class Caching
