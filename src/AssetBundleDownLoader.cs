@@ -314,6 +314,7 @@ public class AssetBundleDownLoader : BaseMonoBehaviour {
 
         var currentVersion = ga.SingletonMono<GameManager>.instance.UserData.AssetBundleVersion;
         if (currentVersion >= m_dlcVersion) {
+            m_LoadDialog.StopConnecting();
             m_state = eState.ASSET_BUNDLE_DOWNLOAD_END;
         } else {
             m_bNewData = true;
@@ -436,6 +437,7 @@ public class AssetBundleDownLoader : BaseMonoBehaviour {
     	sdm.SystemData.Save(true);
 
         yield return new WaitForSeconds(0.5f);
+        m_LoadDialog.StopDownload();
 
         m_state = eState.ASSET_BUNDLE_DOWNLOAD_END;
         yield break;
@@ -465,7 +467,16 @@ public class AssetBundleDownLoader : BaseMonoBehaviour {
             throw new UnityException("WWW download had an error: " + errorText);
         }
         string fileName = Path.GetFileNameWithoutExtension(i_url);
-        Save(www, fileName);
+        if (!Save(www, fileName)) {
+            m_nowDowonloadingCount--;
+            www.Dispose();
+            m_result = 10000;
+            m_LoadDialog.StopConnecting();
+            m_LoadDialog.StopDownload();
+            OpenErrorDialogWindowDownload();
+            m_state = eState.ASSET_BUNDLE_ERROR;
+            yield break;
+        }
         m_dlcCount++;
         m_nowDowonloadingCount--;
 		www.Dispose();
