@@ -75,11 +75,18 @@ public class AssetBundleRef
 			// エラー発生してたら抜ける
 			if( m_www.error != null )
 			{
-				throw new UnityException( "WWW download had an error: " + m_www.error );
+				string error = m_www.error;
+				m_www.Dispose();
+				m_www = null;
+				m_isDone = true;
+				throw new UnityException( "WWW download had an error: " + error );
 			}
 			// タイムアウト 発生してたら抜ける
 			if( timer > m_timeout )
 			{
+				m_www.Dispose();
+				m_www = null;
+				m_isDone = true;
 				throw new UnityException( "Time Out....." );
 			}
 			// タイマーを進める
@@ -139,7 +146,12 @@ public class AssetBundleRef
 			
 			yield return 0;
 		}
-		downloadAssetBundle();
+		// Loads again only when the first download left nothing (file missing, error or time-out).
+		if( m_www == null )
+		{
+			m_isDone = false;
+			yield return downloadAssetBundle();
+		}
 	}
 	
 	public System.Collections.IEnumerator wait()
