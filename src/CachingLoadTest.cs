@@ -61,6 +61,7 @@ public class CachingLoadTest : MonoBehaviour
             }
 
             ListenData data = GameObject.Instantiate(bundle.mainAsset) as ListenData;
+            if (data != null)
             foreach (ListenData.Param p in data.list)
             {
                 Debug.Log(p.m_id+" "+p.m_text);
