@@ -678,10 +678,9 @@ public class DialogWindowManager : SingletonMono<DialogWindowManager>
 	  */
 	public CommonButton GetButton(eButton i_button)
 	{
-		// An enum value above the map's count is rejected before the lookup. With three buttons
-		// registered, CLOSE (3) still passes this test and is found by ContainsKey, while
-		// MONSTER_DETAIL (4) returns null even when registered. Callers must check for null.
-		if( (int)i_button > m_buttonResult.Count || !m_buttonResult.ContainsKey(i_button) )
+		// A button that is not registered in the map for the current dialog returns null.
+		// Callers must check for null.
+		if( !m_buttonResult.ContainsKey(i_button) )
 			return null;	// 素直に返し値使ってくだされ.
 
 		return m_uiWindow.GetButtonFromName(m_buttonResult[i_button]);
