@@ -74,10 +74,11 @@ public class DragAndDrop : BaseMonoBehaviour
 		Debug.Log("z:"+InputManager.instance.inputData.position.z);
 
 		//スクリーン座標をワールド座標に変換
-		Vector3	aWorldPos = cam.ScreenToWorldPoint(InputManager.instance.inputData.position);
+		Vector3	aScreenPos = InputManager.instance.inputData.position;
 
 		// Forces the dragged object to the depth recorded at mouse down.
-		aWorldPos.z = m_touchScreenPoint.z;
+		aScreenPos.z = m_touchScreenPoint.z;
+		Vector3	aWorldPos = cam.ScreenToWorldPoint(aScreenPos);
 
 		transform.position = aWorldPos;
 
