@@ -164,6 +164,7 @@ public class DungeonContinue {
 		DialogWindowUtil.CloseWindow();
 		//警告呼び出しメソッド読んだ後に変える
 		m_isContinue = false;
+		m_updateState = null;
 	}
 	
 	//継続コストの取得
