@@ -46,9 +46,10 @@ public class DungeonFloorTurn {
 	//演出開始
 	public void Start( eType i_type = eType.TIMEOUT)
 	{
-		// An ALERT request with no pending alert shows nothing: it goes straight to UpdateEnd, and
-		// the exec flag stays as it was.
+		// An ALERT request with no pending alert shows nothing: it goes straight to UpdateEnd without
+		// closing any window, and the exec flag stays as it was.
 		if( i_type == eType.ALERT && m_bAlert == false){
+			m_type = eType.TIMEOUT;
 			m_updateState = UpdateEnd;
 			return;
 		}
@@ -118,5 +119,6 @@ public class DungeonFloorTurn {
 		}
 		//警告呼び出しメソッド読んだ後に変える
 		m_bExec = false;
+		m_updateState = null;
 	}
 }
