@@ -11,6 +11,9 @@ public class EffectEmitterController2D : MonoBehaviour
 	// 再生中かどうか
 	private bool 				m_bPlaying = true;
 
+	// Play が呼ばれたかどうか
+	private bool 				m_bPlayRequested = false;
+
 	// 再生終了時間
 	public float	m_endTime;
 	/// <summary>
@@ -26,7 +29,9 @@ public class EffectEmitterController2D : MonoBehaviour
 	void Start ()
 	{
 		// m_bPlaying starts true so this Stop actually disables the emitters.
-		Stop();
+		if( !m_bPlayRequested ){
+			Stop();
+		}
 	}
 	
 	// Update is called once per frame
@@ -54,11 +59,12 @@ public class EffectEmitterController2D : MonoBehaviour
 // 制御
 	public void Play(){
 		// A Play during playback does not restart the timer or the emitters.
-		if( m_bPlaying ){
+		if( m_bPlaying && m_bPlayRequested ){
 			return;	// 現在再生中
 		}
 
 		m_bPlaying 		= true;
+		m_bPlayRequested = true;
 		
 		m_endTimeCounter = m_endTime;	
 
