@@ -97,7 +97,7 @@ public class EffectParticle2D : BaseMonoBehaviour
 		transform.localPosition = pos;
 		
 		// Alpha
-		float alpha = m_alphaBase - m_alphaBase * ( m_alphaTime / m_alphaTargetTime );
+		float alpha = m_alphaBase - m_alphaBase * ( m_alphaTargetTime > 0 ? m_alphaTime / m_alphaTargetTime : 1.0f );
 		m_sprite.alpha = alpha;
 		m_alphaTime += Time.deltaTime;
 		// Clamping keeps the alpha at zero rather than negative once the fade ends.
@@ -106,7 +106,7 @@ public class EffectParticle2D : BaseMonoBehaviour
 		}
 		
 		// Scale
-		float moveWidth = m_scale.m_moveStart + Mathf.Abs( m_scale.m_moveEnd - m_scale.m_moveStart) * ( m_scaleTime / m_scaleTargetTime );
+		float moveWidth = m_scale.m_moveStart + ( m_scale.m_moveEnd - m_scale.m_moveStart) * ( m_scaleTargetTime > 0 ? m_scaleTime / m_scaleTargetTime : 1.0f );
 		
 		m_sprite.width 	= (int)( m_baseSizeW * m_scaleBase * moveWidth );
 		m_sprite.height	= (int)( m_baseSizeH * m_scaleBase * moveWidth );
