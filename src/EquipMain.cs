@@ -56,9 +56,8 @@ public class EquipMain : HomeMainBase
         {
             if (i_PositionIndex == 0)
             {
-                // This passes the position index rather than i_ItemIndex, so it only lines up when
-                // the reused row's index matches its position.
-                uiScript.SetupRemoveEquipListItem(i_PositionIndex);
+                // The remove entry is drawn on the reused row, i_ItemIndex, whatever its index.
+                uiScript.SetupRemoveEquipListItem(i_ItemIndex);
             }
             else
             {
