@@ -463,6 +463,9 @@ public class HomeController : BaseMonoBehaviour
 		if ( pauseStatus == true ) {
 			return;
 		}
+		if (m_tapjoyCtrl == null) {
+			return;
+		}
 
 		ConnectTapjoy();
 	}
