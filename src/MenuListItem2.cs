@@ -286,7 +286,7 @@ public class MenuListItem2 : MonoBehaviour
 		int num = m_CurrentTopItemPositionIndex;
 		// Index of the first visible position, derived from the clip offset. Vertical scrolling
 		// moves the clip negatively, so the sign is flipped.
-		num = ((!m_IsHorizontal) ? ((int)((0f - (m_Panel.clipOffset.y + (float)m_CalculatedStartOffset)) / (float)m_ItemSize)) : ((int)((m_Panel.clipOffset.x + (float)m_CalculatedStartOffset) / (float)m_ItemSize)));
+		num = ((!m_IsHorizontal) ? ((int)((0f - (m_Panel.clipOffset.y + (float)m_CalculatedStartOffset)) / (float)m_ItemSize)) : ((int)((m_Panel.clipOffset.x - (float)m_CalculatedStartOffset) / (float)m_ItemSize)));
 		if (m_IsDirty || m_CurrentTopItemPositionIndex != num)
 		{
 			m_CurrentTopItemPositionIndex = num;
@@ -438,7 +438,10 @@ public class MenuListItem2 : MonoBehaviour
 		SetupScrollArea(i_Num);
 		MoveToPosition(i_Position);
 		UpdateItemList();
-		m_ScrollView.ResetPosition();
+		if (i_bResetPos)
+		{
+			m_ScrollView.ResetPosition();
+		}
 		UpdateScrollViewScrollbars();
 		if (i_bResetPos)
 		{
