@@ -118,9 +118,8 @@ public class MoveObjectPlayer : BaseMonoBehaviour
 		m_state				= MoveState.POSITION;
 
 		m_isRepeat			= i_isRepeat;
-		// Door passing is always cleared here, whatever i_isPassDoor is, so the fade branches in
-		// _Update stay off.
-		m_isPassDoor		= false;
+		// Door passing follows i_isPassDoor, which turns the fade branches in _Update on or off.
+		m_isPassDoor		= i_isPassDoor;
 		m_isFade			= false;
 		m_moveSpeed 		= ( m_isRepeat == true ) ? MOVE_SPEED_DEFAULT / InputManager.instance.repeatNormalTime : MOVE_SPEED_DEFAULT / MOVE_SPEED_TAP;
 	}
