@@ -76,12 +76,16 @@ public class SaveDataSaveVersionBase : SaveDataSaveBase< SaveVersionDataArray >
 
 		SaveVersionData s_ver_data = SaveData.m_versionArray[i_index];
 		string cur_version = m_curVersion[i_index];
-		// Only the saved characters up to the first '\0' are compared, so a saved "1.0" also
-		// matches a current "1.0.1".
+		// The saved characters up to the first '\0' must match the current version exactly,
+		// length included; an entry never written (length 0) passes.
 		int length = GetCharArrayValidLength( s_ver_data.m_version );
+		if ( length > 0 && length != cur_version.Length )
+		{
+			return false;
+		}
 		for ( int i=0; i<length; i++ )
 		{
-			// If the saved version is longer than the current one, indexing cur_version throws.
+			// Both versions have the same length here, or the loop does not run.
 			if ( s_ver_data.m_version[i] != cur_version[i] )
 			{
 				ret = false;

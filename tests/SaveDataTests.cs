@@ -277,14 +277,16 @@ public class SaveDataTests : EngineTest
 	[Fact]
 	public void Version_InvalidSystemVersionResetsRecordsOnBoot()
 	{
-		// The rule: saved characters up to the first '\0' must match the current version.
+		// The rule: saved characters up to the first '\0' must match the current version, length included.
 		SaveDataVersion version = new SaveDataVersion();
 		version.Initialize();
 		Assert.True(version.IsValidSaveDataVersion(0));		// never written
 		version.InitSaveData(0);
 		Assert.True(version.IsValidSaveDataVersion(0));
 		version.SaveData.m_versionArray[0].m_version = "1.0".ToCharArray();
-		Assert.True(version.IsValidSaveDataVersion(0));
+		Assert.False(version.IsValidSaveDataVersion(0));		// a shorter, older version
+		version.SaveData.m_versionArray[0].m_version = "1.0.0.1".ToCharArray();
+		Assert.False(version.IsValidSaveDataVersion(0));
 		version.SaveData.m_versionArray[0].m_version = "0.9.0".ToCharArray();
 		Assert.False(version.IsValidSaveDataVersion(0));
 
