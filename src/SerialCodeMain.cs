@@ -188,6 +188,16 @@ public class SerialCodeMain{
 			//正常ならシリアルコードIDが返ってくる
 			int serialCodeId = int.Parse(m_data);
 
+			//ローカルにシリアルコード情報が無い場合はエラー処理に遷移する
+			if(ga.SingletonMono<SerialCodeDataManager>.instance.GetSerialCodeData(serialCodeId) == null){
+				m_data = AppDefine.SERIAL_CODE_ERR_OTHER;
+				m_parent.ChangeWaitButtonOutSide(
+					new HomeMainBase.UpdateState(this.UpdateError),
+					new HomeMainBase.UpdateState(this.SetupError)
+				);
+				return;
+			}
+
 			// Registering first makes sure GetSerialCodeStateData below has an entry for this id.
 			GameManager gameMgr = ga.SingletonMono<GameManager>.instance;
 			gameMgr.RegistSerialCodeState(serialCodeId);

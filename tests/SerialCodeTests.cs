@@ -111,6 +111,15 @@ public class SerialCodeTests : EngineTest
 		Assert.Equal("3", Check("TESTCODE00000003"));				// not used up
 		SceneKit.Tap(SceneKit.DialogButton("WindowSmall", "ButtonC"));
 
+		// A code the server accepts whose reward this version's table lacks: a failed exchange, nothing given or used up.
+		SerialCodeData known = new SerialCodeData();
+		known.list.Add(SerialCodeDataManager.instance.GetSerialCodeData(3));
+		SerialCodeDataManager.instance.SetSerialCodeData(known);
+		Assert.Equal("No reply", Send("TESTCODE00000001"));
+		Assert.Equal(3, SceneKit.Have(101));
+		Assert.Equal("1", Check("TESTCODE00000001"));
+		SceneKit.Tap(SceneKit.DialogButton("WindowSmall", "ButtonC"));
+
 		// No answer from the server (five tries) is shown as a failed exchange.
 		m_server.Stop();
 		Assert.Equal("No reply", Send("TESTCODE00000001"));
