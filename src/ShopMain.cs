@@ -267,10 +267,10 @@ public class ShopMain : HomeMainBase {
         var itemInfo = userData.GetItemInfo(userData.ItemList, m_shopData.m_itemId);
         m_tradeNum = 1;
         if (itemInfo != null) {
-            // Rounds to nearest: with a limit of 99, 90 held and packs of 4, (99-90)/4+0.5 = 2.75
-            // gives 2 packs. Rounding up can allow one pack past the stock limit, e.g. 9/2+0.5 =
-            // 5.0 gives 5 packs of 2 = 10.
-            m_maxTradeNum = (int)(((float)AppDefine.LIMIT_STOCK_ITEM_NUM - (float)itemInfo.HaveNum) / (float)m_shopData.m_num + 0.5f);
+            // Rounds down: with a limit of 99, 90 held and packs of 4, (99-90)/4 = 2.25 gives 2
+            // packs, so the packs always fit in the remaining stock room, e.g. 9/2 = 4.5 gives 4
+            // packs of 2 = 8.
+            m_maxTradeNum = (int)(((float)AppDefine.LIMIT_STOCK_ITEM_NUM - (float)itemInfo.HaveNum) / (float)m_shopData.m_num);
             // When the stock is already at or over the limit the division gives zero or less; the
             // slider still needs at least one step.
             if (m_maxTradeNum <= 0) {
@@ -279,8 +279,8 @@ public class ShopMain : HomeMainBase {
         }
         else {
             // Nothing held yet, so the whole stock limit is available, split into packs of m_num
-            // and rounded to nearest.
-            m_maxTradeNum = (int)((float)AppDefine.LIMIT_STOCK_ITEM_NUM / (float)m_shopData.m_num + 0.5f);
+            // and rounded down.
+            m_maxTradeNum = (int)((float)AppDefine.LIMIT_STOCK_ITEM_NUM / (float)m_shopData.m_num);
         }
         // At most 10 packs per purchase, whatever the stock room.
         int MaxBuy = 10;

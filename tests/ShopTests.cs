@@ -163,6 +163,11 @@ public class ShopTests : EngineTest
 		SceneKit.TapDialog(DialogWindowManager.eButton.C);
 		Assert.Equal(1000, m_me.GameMoney);
 		Assert.Equal(97, SceneKit.Have(HomeTabKit.HERB));
+
+		// With 91 herbs the room of 8 holds 2 packs of 3, not 3.
+		m_me.GetItemInfo(m_me.ItemList, HomeTabKit.HERB).HaveNum = 91;
+		SceneKit.Tap(SceneKit.Rows(grid)[0]);
+		Assert.Equal("2", SceneKit.Label(middle, "Shop/ShopTxtMax"));
 	}
 
 	[Fact]
