@@ -50,7 +50,9 @@ public class SoundManager : ga.SingletonMono<SoundManager>
 		// Clips are cached by name, so each code is loaded from Resources only once.
 		if( seClip == null ){
 			seClip = Resources.Load( "Sound/" + i_code ) as AudioClip;
-			m_seClipList.Add( seClip );
+			if( seClip != null ){
+				m_seClipList.Add( seClip );
+			}
 		}
 
 		m_se_source[i_ch].clip = seClip;
