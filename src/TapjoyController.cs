@@ -234,6 +234,7 @@ public class TapjoyController
 			m_param.Param = i_point;
 			m_nextRequest = null;
 		}else{
+			m_param.Param = i_point;
 			m_nextRequest = new Request( RequestSpendPoint ); 
 		}
 	}
@@ -273,6 +274,7 @@ public class TapjoyController
 			m_param.Param = i_point;
 			m_nextRequest = null;
 		}else{
+			m_param.Param = i_point;
 			m_nextRequest = new Request( RequestAwardPoint ); 
 		}
 	}
