@@ -247,8 +247,7 @@ public class UiItemUtil
 				continue;
 			}
 
-			// Only the stat loop checks this limit; the status and escape entries that follow can
-			// still push past it.
+			// The status and escape entries that follow check the same limit.
 			if(dispSqNum > AppDefine.EQUIPMENT_ADD_ELEMENT_NUM)
 			{
 				Debug.Log("[E]装備の追加要素が多いです(最大6個):" + i_data.m_name);
@@ -264,7 +263,7 @@ public class UiItemUtil
 		}
 
 		/* 回復状態異常の追加メッセージ */
-		if(i_data.m_useData.m_recoveryStatusId > 0)
+		if(i_data.m_useData.m_recoveryStatusId > 0 && dispSqNum <= AppDefine.EQUIPMENT_ADD_ELEMENT_NUM)
 		{
 			GameObject go = i_parent.FindChild("IconEle0" + dispSqNum).gameObject;
 			go.SetActive(true);
@@ -303,7 +302,7 @@ public class UiItemUtil
 		}
 
 		/* 脱出の追加メッセージ */
-		if(i_data.m_useData.m_specialEffectId == AppDefine.SPECIAL_EFFECT_ID_ESCAPE)
+		if(i_data.m_useData.m_specialEffectId == AppDefine.SPECIAL_EFFECT_ID_ESCAPE && dispSqNum <= AppDefine.EQUIPMENT_ADD_ELEMENT_NUM)
 		{
 			GameObject go = i_parent.FindChild("IconEle0" + dispSqNum).gameObject;
 			go.SetActive(true);
