@@ -32,7 +32,7 @@ public class HomeUtil
 				continue;
 			}
 
-			UserData.ItemInfo info =  i_materialInfoList.Find(delegate(UserData.ItemInfo p){return p.Id == mat.m_id;});
+			UserData.ItemInfo info =  i_materialInfoList.Find(delegate(UserData.ItemInfo p){return p.Id == mat.m_id && p.HaveNum > 0;});
 			if (info == null ) {
 				result |= HomeDefine.MAKE_CONDITION_BIT_NOT_ENOUGH_MATERIAL;
 				break;

@@ -428,7 +428,7 @@ public class UserData
 	{
 		// ゲーム内通貨（ゴールド）.
 		if( AppUtil.IsGameMoneyFromItemId(i_itemId)){
-			this.GameMoney += i_addNum;
+			m_gameMoney = CheckMoneyMaxNum(m_gameMoney + i_addNum);
 			return;
 		}
 		// バーチャル内通貨（ジェム）.
@@ -502,10 +502,10 @@ public class UserData
 
 	public void SubItem( List<ItemInfo> i_list, int i_itemId, int i_subNum = 1)
 	{
-		ItemInfo info = GetItemInfo( i_list, i_itemId);
+		ItemInfo info = i_list.Find(p => p.Id == i_itemId && p.HaveNum > 0);
 		if( info != null){
-			// Only the first matching entry is reduced. The entry stays in the list even when its
-			// count reaches 0.
+			// Only the first matching entry that still has a count is reduced. The entry stays in
+			// the list even when its count reaches 0.
 			info.HaveNum -= i_subNum;
 			if( AppUtil.IsEquipmentItem(info.Category)){
 				m_equipmentHaveNum--;

@@ -96,9 +96,10 @@ public class DungeonResultTests : EngineTest
 		reward.Update();
 		Assert.False(reward.IsReward());
 		int green = user.GetItemInfo(user.ItemList, AppDefine.ITEM_ID_RUNE_COLOR_GREEN).HaveNum;
+		user.DungeonGameMoney = 40;			// gold found in the dungeon counts once beside the reward
 		reward.ReflectReward();
 		Assert.Equal(3, user.GetItemInfo(user.ItemList, DungeonWorld.DropItemId).HaveNum);
-		Assert.Equal(500, user.GameMoney);
+		Assert.Equal(540, user.GameMoney);
 		Assert.InRange(user.GetItemInfo(user.ItemList, AppDefine.ITEM_ID_RUNE_COLOR_GREEN).HaveNum - green, 3, 5);
 	}
 

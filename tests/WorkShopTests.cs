@@ -97,6 +97,20 @@ public class WorkShopTests : EngineTest
 		Assert.Equal(HomeDefine.MAKE_CONDITION_BIT_NOT_ENOUGH_MONEY, HomeUtil.EnableMakeItem(potion, m_me.ItemList));
 		m_me.SubItem(m_me.ItemList, HomeTabKit.HERB, 1);
 		Assert.Equal(HomeDefine.MAKE_CONDITION_BIT_NOT_ENOUGH_MONEY | HomeDefine.MAKE_CONDITION_BIT_NOT_ENOUGH_MATERIAL, HomeUtil.EnableMakeItem(potion, m_me.ItemList));
+
+		// Two rings are two entries: each make that takes a ring by id finds and takes one still held.
+		ItemData.Param fromRing = Item(potion, 60);
+		fromRing.m_materialData[0].m_id = HomeTabKit.RING;
+		fromRing.m_materialData[0].m_num = 1;
+		m_me.GameMoney = 1000;
+		m_me.AddItem(m_me.ItemList, HomeTabKit.RING);
+		m_me.AddItem(m_me.ItemList, HomeTabKit.RING);
+		for (int i = 0; i < 2; i++)
+		{
+			Assert.Equal(HomeDefine.MAKE_CONDITION_BIT_OK, HomeUtil.EnableMakeItem(fromRing, m_me.ItemList));
+			m_me.SubItem(m_me.ItemList, HomeTabKit.RING, 1);
+		}
+		Assert.Equal((false, 0), (m_me.ItemList.Exists(i => i.Id == HomeTabKit.RING && i.HaveNum > 0), m_me.EquipmentHaveNum));
 	}
 
 	[Fact]
