@@ -96,13 +96,14 @@ public class WaitDialogWindow : ga.SingletonMono<WaitDialogWindow>
 		// Example: current 3 of max 10 appends "( 3/10 )" under the download text.
 		string text = string.Format("{0}\n( {1}/{2} )",AppStringDefine.TEXT_DOWNLOAD_EXP,i_currentDownloadNum,i_downloadNumMax);
 
+		Initialize();
+
 		// This replaces the stored download texts, so a later plain StartDownload also shows the
 		// last counts.
 		m_waitTextData[(int)eType.DOWNLOAD].Title = CreateTextData( "Txt", AppStringDefine.TEXT_DOWNLOAD_TITLE );
 		m_waitTextData[(int)eType.DOWNLOAD].Exp	  = CreateTextData( "ExpTxt", text );
 
-		// Skips Initialize, which would not overwrite these texts anyway; the entry must already
-		// exist, so a Start or Stop call must come first.
+		// Skips Initialize, which already ran above and would not overwrite these texts anyway.
 		Open( eType.DOWNLOAD,false );
 	}
 
