@@ -540,8 +540,8 @@ public class SaveDataGameDungeon : SaveDataSaveBase<SaveGameDungeonData>
 		}
 		
 		// マップ
-		int mapXNum = 34;
-		int mapYNum = 30;
+		int mapXNum = DungeonDefine.DUNGEON_MAP_WIDTH;
+		int mapYNum = DungeonDefine.DUNGEON_MAP_HIGHT;
 		this.SaveData.m_dungeonData.m_mapData = new SaveDungeonMapData[mapXNum * mapYNum];
 		for (int y = 0; y < mapYNum; y++) {
 			for (int x = 0; x < mapXNum; x++) {
