@@ -23,7 +23,7 @@ public class BillingStoreController_Android : BillingStoreController {
 	    Debug.Log("[Start]");
 		
 		// ストアを取得
-		store = GetComponent<BillingStore>() as BillingStore;
+		store = GetComponent<BillingStore>();
 		
 		// ストアに接続
 	    GoogleIAB.init(PUBLIC_KEY);

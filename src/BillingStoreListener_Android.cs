@@ -58,7 +58,7 @@ public class BillingStoreListener_Android : BillingStoreListener
 	void Start()
 	{
 	    // ストアを取得
-	    store = GetComponent<BillingStore>() as BillingStore;
+	    store = GetComponent<BillingStore>();
 	}
 
 	/**

@@ -49,7 +49,7 @@ public class BlinkAnim : MonoBehaviour
 		m_state = eState.STOP;
 
 		// Tints an existing UISprite when there is one, otherwise adds a bare UIWidget to colour.
-		UISprite spr = this.gameObject.GetComponent<UISprite>() as UISprite;
+		UISprite spr = this.gameObject.GetComponent<UISprite>();
 
 		if( spr != null )
 		{

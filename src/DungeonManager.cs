@@ -200,7 +200,7 @@ public class DungeonManager
 		if( i_flickId == DungeonDefine.eDirectionFlick.LEFT )
 		{
 			// 左ならプレイヤーが時計回りに回る.
-			direction = (UserData.eDirection)( direction + 1 );
+			direction = direction + 1;
 			if( direction >= UserData.eDirection.eDirectionMax )
 			{
 				direction 	= UserData.eDirection.NORTH;
@@ -210,7 +210,7 @@ public class DungeonManager
 		if( i_flickId == DungeonDefine.eDirectionFlick.RIGHT )
 		{
 			// 右ならプレイヤーが反時計回りに回る.
-			direction = (UserData.eDirection)( direction - 1 );
+			direction = direction - 1;
 			if( direction < UserData.eDirection.NORTH )
 			{
 				direction = UserData.eDirection.WEST;
@@ -220,7 +220,7 @@ public class DungeonManager
 		if( i_flickId == DungeonDefine.eDirectionFlick.DOWN )
 		{
 			// 下なら右回転を２回.
-			direction = (UserData.eDirection)( direction + 2 );
+			direction = direction + 2;
 			// A half turn adds 2 and subtracts MAX on overflow. For example, with four directions,
 			// WEST (3) plus 2 is 5, and 5 minus 4 gives EAST (1).
 			if( direction >= UserData.eDirection.eDirectionMax )

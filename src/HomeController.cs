@@ -205,9 +205,9 @@ public class HomeController : BaseMonoBehaviour
 		// Every tab starts hidden and wired to this controller; only START_STATE is then shown,
 		// with input disabled until the ad step finishes.
 		for(int n = 0; n < (int)HomeDefine.eState.NUM ; ++n) {
-			m_home[(int)n].Ui.HomeButton = m_homeButton;
-			m_home[(int)n].HomeCtrl = gameObject.GetComponent<HomeController>();
-			m_home[(int)n].SetActive(false);
+			m_home[n].Ui.HomeButton = m_homeButton;
+			m_home[n].HomeCtrl = gameObject.GetComponent<HomeController>();
+			m_home[n].SetActive(false);
 		}
 
 		m_home[(int)HomeDefine.START_STATE].SetActive(true);

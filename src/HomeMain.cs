@@ -62,7 +62,7 @@ public class HomeMain : HomeMainBase
 
 	protected override void _Activate()
 	{
-		UiHome ui = m_uiHome as UiHome;
+		UiHome ui = m_uiHome;
 		ui.PlayScrollText("h_0000");
 		// The gift-code button shows only while the date check on the c_9800 and c_9801 texts
 		// passes.
@@ -147,7 +147,7 @@ public class HomeMain : HomeMainBase
 			}
 		}
 
-		UiHome ui = m_uiHome as UiHome;
+		UiHome ui = m_uiHome;
 		ui.CloseQuestList();
 		ui.CloseListenWindow();
 		ui.CloseSerialCodeWindow();

@@ -151,7 +151,7 @@ public class UiBattleHistory : BaseMonoBehaviour
 		
 		//デッキのセットアップ
 		for( int j=0; j<5; j++){
-			UISprite	hisRune    = (UISprite)i_obj.transform.FindChild( "HisRune0" + j).GetComponent<UISprite>();
+			UISprite	hisRune    = i_obj.transform.FindChild( "HisRune0" + j).GetComponent<UISprite>();
 			
 			if( j < i_history.GetDeck.Count){
 				//必要なものだけ表示

@@ -155,7 +155,7 @@ public class UiShop : UiHomeBase
 			_itemNum = _item.HaveNum;
 		}
 		
-		GameObject go = (GameObject)m_listItem2.ItemList[i_index].item.gameObject;
+		GameObject go = m_listItem2.ItemList[i_index].item.gameObject;
 		UiItemUtil.SetupShopItemData(go, i_buyData.ShopData, i_haveMoney, _itemNum, i_buyData.New, i_time);
 	}
 	
@@ -177,7 +177,7 @@ public class UiShop : UiHomeBase
 	
 	public void SetupShopListItemSell(int i_index, ShopMain.SellData i_sellData)
 	{
-		GameObject go = (GameObject)m_listItem2.ItemList[i_index].item.gameObject;
+		GameObject go = m_listItem2.ItemList[i_index].item.gameObject;
 		UiItemUtil.SetupItemDataSell(go, i_sellData.ItemData, i_sellData.ItemInfo.HaveNum, false);
 	}
 	
@@ -188,7 +188,7 @@ public class UiShop : UiHomeBase
 	
 	public void SetHaveNum(int i_itemIndex, int i_num)
 	{
-		GameObject go = (GameObject)m_listItem2.ItemList[i_itemIndex].item.gameObject;
+		GameObject go = m_listItem2.ItemList[i_itemIndex].item.gameObject;
 		UiItemUtil.SetHaveNum(go, i_num, true, false);
 	}
 	
