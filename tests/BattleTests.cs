@@ -45,7 +45,7 @@ internal static class BattleWorld
 public class BattleTests : EngineTest
 {
 	/// <summary>
-	/// Job 15: stepping on an enemy starts the battle, three picks that hit every weak point defeat
+	/// Stepping on an enemy starts the battle, three picks that hit every weak point defeat
 	/// it (a fever), the win screen waits for a tap, the drop dialog hands the drop to the dungeon
 	/// bag and play goes back to moving with the enemy gone from the map.
 	/// </summary>

@@ -8,7 +8,7 @@ using Xunit;
 public class DungeonResultTests : EngineTest
 {
 	/// <summary>
-	/// Job 16: the stairs of the last floor clear the dungeon; the result window waits for a touch,
+	/// The stairs of the last floor clear the dungeon; the result window waits for a touch,
 	/// the first-clear reward dialog is confirmed, and on the way home the dungeon bag, the runes
 	/// and the reward go to the player's items, the clear is counted and saved.
 	/// </summary>
