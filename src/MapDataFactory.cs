@@ -954,7 +954,7 @@ public class MapDataFactory
 				int bottom1	= (int)currentRectInfo.m_rect.yMax;
 				int top1	= (int)currentRectInfo.m_rect.yMin;
 
-				bool flag = false;
+				bool coupled = false;
 				// 上と下を検索
 				for(int x = (int)searchRectInfo.m_rect.xMin + 1; x <= (int)searchRectInfo.m_rect.xMax - 1; x++)
 				{
@@ -974,11 +974,11 @@ public class MapDataFactory
 						}
 
 						AddCouple(direction,currentRectInfo,searchRectInfo);
-						flag = true;
+						coupled = true;
 						break;
 					}
 				}
-				if(flag)
+				if(coupled)
 				{
 					continue;
 				}
@@ -999,12 +999,12 @@ public class MapDataFactory
 						}
 
 						AddCouple(direction,currentRectInfo,searchRectInfo);
-						flag = true;
+						coupled = true;
 						break;
 
 					}
 				}
-				if(flag)
+				if(coupled)
 				{
 					continue;
 				}
@@ -1957,7 +1957,7 @@ public class MapDataFactory
 			return;
 		}
 
-		bool flag = false;
+		bool bossFound = false;
 		int elementIndex = 0;
 		int maxBoss = AppDefine.DUNGEON_FLOOR_MONSTER_PATTERN_NUM;
 		DungeonFloorMonsterTableData.Param bossTableRefData = m_dgData.DungeonFloorMonsterTableData;
@@ -1970,12 +1970,12 @@ public class MapDataFactory
 				continue;
 			}
 
-			flag = true;
+			bossFound = true;
 			elementIndex = i;
 			break;
 		}
 
-		if(flag)
+		if(bossFound)
 		{
 			int positionX = 0;
 			int positionY = 0;

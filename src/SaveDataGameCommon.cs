@@ -164,8 +164,8 @@ public class SaveDataGameCommon : SaveDataSaveBase<SaveGameCommonData>
 				{
 					// The slot index is the offset from the first equip state. For example, a
 					// state of ITEM_STATE_EQUIP_SLOT1 + 2 goes into EquipItemIdList[2].
-					int num = itemHaveData.m_state - AppDefine.ITEM_STATE_EQUIP_SLOT1;
-					userData.EquipItemIdList[num] = itemHaveData.m_id;
+					int slotIndex = itemHaveData.m_state - AppDefine.ITEM_STATE_EQUIP_SLOT1;
+					userData.EquipItemIdList[slotIndex] = itemHaveData.m_id;
 				}
 			}
 		}
