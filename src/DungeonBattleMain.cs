@@ -180,35 +180,35 @@ public class DungeonBattleMain : BaseMonoBehaviour
 		int weakPointFrameNum = enemyData.WeakPointFrameNum;
 		m_battleDataManager.WeakPointNum = weakPointFrameNum;
 		SaveDungeonBattleData saveDungeonBattleData = SaveDataManager.instance.SaveDungeonData.m_battleData;
-		BattleData getBattleData = m_battleDataManager.GetBattleData;
-		getBattleData.m_bBattle = saveDungeonBattleData.m_bBattle;
-		getBattleData.m_bPreemptiveAttack = saveDungeonBattleData.m_bPreemptiveAttack;
-		getBattleData.m_isHitAll = saveDungeonBattleData.m_isHitAll;
+		BattleData battleData = m_battleDataManager.GetBattleData;
+		battleData.m_bBattle = saveDungeonBattleData.m_bBattle;
+		battleData.m_bPreemptiveAttack = saveDungeonBattleData.m_bPreemptiveAttack;
+		battleData.m_isHitAll = saveDungeonBattleData.m_isHitAll;
 		// Held separately here and applied only by SetStateFromLoadBattleState once the monster
 		// asset is ready. Writing it to the manager now would make _Update run that state too
 		// early.
 		m_loadBattleState = (eBattleState)saveDungeonBattleData.m_state;
-		getBattleData.m_step = saveDungeonBattleData.m_step;
-		getBattleData.m_param1 = saveDungeonBattleData.m_param1;
-		getBattleData.m_battleTurnNum = saveDungeonBattleData.m_battleTurnNum;
+		battleData.m_step = saveDungeonBattleData.m_step;
+		battleData.m_param1 = saveDungeonBattleData.m_param1;
+		battleData.m_battleTurnNum = saveDungeonBattleData.m_battleTurnNum;
 		// The saved player deck is a prefix of filled slots, so copying stops at the first 0. A
 		// turn saved with 2 of 3 runes picked restores those 2.
 		for (int i = 0; i < weakPointFrameNum && saveDungeonBattleData.m_userDeck[i] != 0; i++)
 		{
-			getBattleData.m_userDeck.Add(saveDungeonBattleData.m_userDeck[i]);
+			battleData.m_userDeck.Add(saveDungeonBattleData.m_userDeck[i]);
 		}
-		bool flag = false;
+		bool isEnemyDeckIncomplete = false;
 		// A single empty slot means the enemy deck was never fully generated before saving, so the
 		// whole deck is generated again instead of restoring part of it.
 		for (int j = 0; j < weakPointFrameNum; j++)
 		{
 			if (saveDungeonBattleData.m_enemyDeck[j] == 0)
 			{
-				flag = true;
+				isEnemyDeckIncomplete = true;
 				break;
 			}
 		}
-		if (flag)
+		if (isEnemyDeckIncomplete)
 		{
 			m_battleDataManager.GenerateEnemyDeck(i_enemyData);
 		}
@@ -216,21 +216,21 @@ public class DungeonBattleMain : BaseMonoBehaviour
 		{
 			for (int k = 0; k < weakPointFrameNum; k++)
 			{
-				getBattleData.m_enemyDeck.Add(saveDungeonBattleData.m_enemyDeck[k]);
+				battleData.m_enemyDeck.Add(saveDungeonBattleData.m_enemyDeck[k]);
 			}
 		}
 		for (int l = 0; l < saveDungeonBattleData.m_battleHistoryNum; l++)
 		{
-			List<int> list = new List<int>();
+			List<int> historyDeck = new List<int>();
 			SaveDungeonBattleHistory saveDungeonBattleHistory = saveDungeonBattleData.m_battleHistoryList[l];
 			int[] deck = saveDungeonBattleHistory.m_deck;
 			for (int m = 0; m < weakPointFrameNum; m++)
 			{
-				list.Add(deck[m]);
+				historyDeck.Add(deck[m]);
 			}
 			BattleHistory battleHistory = new BattleHistory();
-			battleHistory.Set(list, saveDungeonBattleHistory.m_hitNum, saveDungeonBattleHistory.m_grazeNum);
-			getBattleData.m_battleHistoryList.Add(battleHistory);
+			battleHistory.Set(historyDeck, saveDungeonBattleHistory.m_hitNum, saveDungeonBattleHistory.m_grazeNum);
+			battleData.m_battleHistoryList.Add(battleHistory);
 		}
 	}
 
@@ -566,10 +566,10 @@ public class DungeonBattleMain : BaseMonoBehaviour
 			m_uiBattle.SetValidReactionEnemyDeckButtonList(i_bEnable: true);
 			int count = m_battleDataManager.GetUserDeck().Count;
 			m_uiBattle.PlayAnimTargetRuneFrame(count);
-			bool flag = CheckEnabledFeverButton();
+			bool isFeverEnabled = CheckEnabledFeverButton();
 			// The fever button is offered only before any rune is placed.
-			m_uiBattle.SetFeverButton(flag && count == 0);
-			if (flag)
+			m_uiBattle.SetFeverButton(isFeverEnabled && count == 0);
+			if (isFeverEnabled)
 			{
 				m_uiBattle.StopAnimSelectRune();
 			}
@@ -613,9 +613,9 @@ public class DungeonBattleMain : BaseMonoBehaviour
 				}
 				m_battleDataManager.UserDeck.Clear();
 				ga.SingletonMono<UiStatusBar>.instance.SetRuneHaveNum(userData.RuneDataArray);
-				bool flag = CheckEnabledFeverButton();
-				m_uiBattle.SetFeverButton(flag);
-				if (flag)
+				bool isFeverEnabled = CheckEnabledFeverButton();
+				m_uiBattle.SetFeverButton(isFeverEnabled);
+				if (isFeverEnabled)
 				{
 					m_uiBattle.StopAnimSelectRune();
 				}
@@ -636,15 +636,15 @@ public class DungeonBattleMain : BaseMonoBehaviour
 		if (feverButtonObj.activeSelf && feverButton.IsClick)
 		{
 			m_battleDataManager.SetFever();
-			List<int> userDeck2 = m_battleDataManager.GetUserDeck();
-			for (int l = 0; l < userDeck2.Count; l++)
+			List<int> feverDeck = m_battleDataManager.GetUserDeck();
+			for (int l = 0; l < feverDeck.Count; l++)
 			{
 				enemyDeckButtonObjList[l].SetActive(value: true);
-				int num = userDeck2[l];
-				string battleRuneSpriteName = DungeonUtil.GetBattleRuneSpriteName(num);
+				int runeColor = feverDeck[l];
+				string battleRuneSpriteName = DungeonUtil.GetBattleRuneSpriteName(runeColor);
 				AppUtil.ChangeSpriteUIButton(enemyDeckButtonObjList[l], battleRuneSpriteName);
 				m_uiBattle.StopAnimTargetRuneFrame(l);
-				userData.SubItemDungeon(AppUtil.GetRuneItemIdFromRuneColor(num), 1);
+				userData.SubItemDungeon(AppUtil.GetRuneItemIdFromRuneColor(runeColor), 1);
 			}
 			ga.SingletonMono<UiStatusBar>.instance.SetRuneHaveNum(userData.RuneDataArray);
 			if (IsEndInput())
@@ -684,14 +684,14 @@ public class DungeonBattleMain : BaseMonoBehaviour
 			playerDeckButtonList[m].ResetState();
 			// Index of the slot just filled. The next frame is highlighted only while slots
 			// remain.
-			int num2 = m_battleDataManager.GetUserDeck().Count - 1;
-			enemyDeckButtonObjList[num2].SetActive(value: true);
-			string battleRuneSpriteName2 = DungeonUtil.GetBattleRuneSpriteName(m_selectRuneIndex);
-			AppUtil.ChangeSpriteUIButton(enemyDeckButtonObjList[num2], battleRuneSpriteName2);
-			m_uiBattle.StopAnimTargetRuneFrame(num2);
-			if (m_battleDataManager.WeakPointNum > num2 + 1)
+			int filledSlotIndex = m_battleDataManager.GetUserDeck().Count - 1;
+			enemyDeckButtonObjList[filledSlotIndex].SetActive(value: true);
+			string selectRuneSpriteName = DungeonUtil.GetBattleRuneSpriteName(m_selectRuneIndex);
+			AppUtil.ChangeSpriteUIButton(enemyDeckButtonObjList[filledSlotIndex], selectRuneSpriteName);
+			m_uiBattle.StopAnimTargetRuneFrame(filledSlotIndex);
+			if (m_battleDataManager.WeakPointNum > filledSlotIndex + 1)
 			{
-				m_uiBattle.PlayAnimTargetRuneFrame(num2 + 1);
+				m_uiBattle.PlayAnimTargetRuneFrame(filledSlotIndex + 1);
 			}
 			userData.SubItemDungeon(AppUtil.GetRuneItemIdFromRuneColor(m_selectRuneIndex), 1);
 			// itemInfo is read before SubItemDungeon, so if the count is copied rather than shared
@@ -753,40 +753,40 @@ public class DungeonBattleMain : BaseMonoBehaviour
 	{
 		UserData userData = GameManager.instance.UserData;
 		UserData.RuneData[] runeDataArray = userData.RuneDataArray;
-		List<int> getDeck = i_bh.GetDeck;
-		int num = 0;
-		foreach (int item in getDeck)
+		List<int> deck = i_bh.GetDeck;
+		int baseDamage = 0;
+		foreach (int runeColor in deck)
 		{
 			// Deck entries are 1-based colors, indexing the 0-based rune array.
-			num += runeDataArray[item - 1].Attack;
+			baseDamage += runeDataArray[runeColor - 1].Attack;
 		}
-		Debug.Log("baseDamage:" + num);
-		float num2 = (float)num * (float)i_bh.GetHitNum * (float)i_bh.GetHitNum;
-		float num3 = (float)num * (float)i_bh.GetGrazeNum * (float)i_bh.GetGrazeNum / 3f;
+		Debug.Log("baseDamage:" + baseDamage);
+		float hitDamage = (float)baseDamage * (float)i_bh.GetHitNum * (float)i_bh.GetHitNum;
+		float grazeDamage = (float)baseDamage * (float)i_bh.GetGrazeNum * (float)i_bh.GetGrazeNum / 3f;
 		// A small minimum term so that a guess with zero hits and zero grazes still scales with
 		// rune attack.
-		float num4 = (float)num / ((float)m_battleDataManager.WeakPointNum * (float)m_battleDataManager.WeakPointNum);
-		float num5 = (!m_abnormalManager.CheckAbnormalState(AppDefine.ABNORMAL_STATE_ID_PARALYSIS)) ? 1f : 0.5f;
-		float num6 = Random.Range(0.9f, 1.1f);
+		float minDamage = (float)baseDamage / ((float)m_battleDataManager.WeakPointNum * (float)m_battleDataManager.WeakPointNum);
+		float paralysisRate = (!m_abnormalManager.CheckAbnormalState(AppDefine.ABNORMAL_STATE_ID_PARALYSIS)) ? 1f : 0.5f;
+		float randomRate = Random.Range(0.9f, 1.1f);
 		if (i_bh.GetHitNum == m_battleDataManager.WeakPointNum)
 		{
-			num6 *= 1.5f;
+			randomRate *= 1.5f;
 		}
-		int num7 = (int)Mathf.Ceil(((num2 + num3 + num4) * num5 - (float)m_enemy.BaseParam.m_def) * num6);
-		if (num7 <= 0)
+		int damage = (int)Mathf.Ceil(((hitDamage + grazeDamage + minDamage) * paralysisRate - (float)m_enemy.BaseParam.m_def) * randomRate);
+		if (damage <= 0)
 		{
-			num7 = 1;
+			damage = 1;
 		}
-		Debug.Log("damage:" + num7);
-		return num7;
+		Debug.Log("damage:" + damage);
+		return damage;
 	}
 
 	private void UpdatePlayerTurnAttack()
 	{
 		if (!m_uiBattle.IsPlaying())
 		{
-			BattleHistory i_bh = m_battleDataManager.History[m_battleDataManager.History.Count - 1];
-			m_uiBattle.PlayAnimPlayerAttack(i_bh, m_damage, m_enemy);
+			BattleHistory battleHistory = m_battleDataManager.History[m_battleDataManager.History.Count - 1];
+			m_uiBattle.PlayAnimPlayerAttack(battleHistory, m_damage, m_enemy);
 			m_uiBattle.GetEnemyHpGauge().Play(m_enemyHpPrev, m_enemy.HP);
 			m_updatePlayer = UpdatePlayerTurnAttackWait;
 		}
@@ -845,30 +845,30 @@ public class DungeonBattleMain : BaseMonoBehaviour
 	private void OpenDialogWindowRuneAddConfirm()
 	{
 		// Converts the rate to a percent for the dialog text, for example 0.1 becomes 10.
-		int num = (int)(DungeonDefine.DAMAGE_RATE_RUNE_FROM_HP * 100f);
-		List<DialogWindow.TextData> list = new List<DialogWindow.TextData>();
-		DialogWindow.TextData item = new DialogWindow.TextData
+		int hpCostPercent = (int)(DungeonDefine.DAMAGE_RATE_RUNE_FROM_HP * 100f);
+		List<DialogWindow.TextData> textDataList = new List<DialogWindow.TextData>();
+		DialogWindow.TextData textData = new DialogWindow.TextData
 		{
 			ObjName = "Txt"
 		};
-		item.Text += string.Format(TextDataManager.instance.GetTextData("d_0500").m_text, num, DungeonDefine.BATTLE_SUPPLY_ELEMENT_NUM);
-		list.Add(item);
-		DialogWindowUtil.OpenWindow(DialogWindowManager.eType.S_YES_NO, list, 0, "se_002B", "se_003");
+		textData.Text += string.Format(TextDataManager.instance.GetTextData("d_0500").m_text, hpCostPercent, DungeonDefine.BATTLE_SUPPLY_ELEMENT_NUM);
+		textDataList.Add(textData);
+		DialogWindowUtil.OpenWindow(DialogWindowManager.eType.S_YES_NO, textDataList, 0, "se_002B", "se_003");
 	}
 
 	private void UpdatePlayerTurnRuneAddConfirm()
 	{
-		DialogWindowManager.eButton eButton = DialogWindowUtil.ClickWindow();
-		if (eButton != DialogWindowManager.eButton.INVALID)
+		DialogWindowManager.eButton button = DialogWindowUtil.ClickWindow();
+		if (button != DialogWindowManager.eButton.INVALID)
 		{
-			if (eButton == DialogWindowManager.eButton.CLOSE || eButton == DialogWindowManager.eButton.NO)
+			if (button == DialogWindowManager.eButton.CLOSE || button == DialogWindowManager.eButton.NO)
 			{
 				DialogWindowUtil.CloseWindow();
 				ga.SingletonMono<ga.InputManager>.instance.inputData.clear();
 				m_uiBattle.EnablePlayerDeckButtonList(i_bEnable: true);
 				m_uiBattle.SetValidReactionEnemyDeckButtonList(i_bEnable: true);
-				bool flag = CheckEnabledFeverButton();
-				m_uiBattle.SetFeverButton(flag);
+				bool isFeverEnabled = CheckEnabledFeverButton();
+				m_uiBattle.SetFeverButton(isFeverEnabled);
 				m_uiBattle.GetUiBattleHistory().SetValidScroll(i_bScroll: true);
 				m_updatePlayer = UpdatePlayerTurnAct;
 			}
@@ -880,8 +880,8 @@ public class DungeonBattleMain : BaseMonoBehaviour
 				int hp = userData.Hp;
 				// Costs a fraction of current HP, not of max HP, rounded down. 200 HP at rate 0.1
 				// costs 20. HP is clamped at 0, so the trade can leave the player at 0 HP.
-				int num = (int)((float)userData.Hp * DungeonDefine.DAMAGE_RATE_RUNE_FROM_HP);
-				userData.Hp -= num;
+				int hpCost = (int)((float)userData.Hp * DungeonDefine.DAMAGE_RATE_RUNE_FROM_HP);
+				userData.Hp -= hpCost;
 				if (userData.Hp < 0)
 				{
 					userData.Hp = 0;
@@ -895,9 +895,9 @@ public class DungeonBattleMain : BaseMonoBehaviour
 				// in UpdatePlayerTurnInitAnimWait.
 				if (m_battleDataManager.GetUserDeck().Count == 0)
 				{
-					bool flag2 = CheckEnabledFeverButton();
-					m_uiBattle.SetFeverButton(flag2);
-					if (flag2)
+					bool isFeverEnabled = CheckEnabledFeverButton();
+					m_uiBattle.SetFeverButton(isFeverEnabled);
+					if (isFeverEnabled)
 					{
 						m_uiBattle.StopAnimSelectRune();
 					}
@@ -1008,11 +1008,11 @@ public class DungeonBattleMain : BaseMonoBehaviour
 		if (m_battleDataManager.IsPreemitiveAttack)
 		{
 			m_battleDataManager.IsPreemitiveAttack = false;
-			int num = 0;
-			int num2 = DungeonDefine.ENEMY_ACTION_ID_PREEMPTIVE_ATTACK;
+			int damage = 0;
+			int actionId = DungeonDefine.ENEMY_ACTION_ID_PREEMPTIVE_ATTACK;
 			m_uiBattle.SetVisibleEnemyAttackName(i_flag: true);
 			m_uiBattle.SetEnemyAttackName(TextDataManager.instance.GetTextData("d_1000").m_text);
-			m_uiBattle.PlayAnimEnemyAttack(num2, num);
+			m_uiBattle.PlayAnimEnemyAttack(actionId, damage);
 			m_updateEnemy = UpdateEnemyTurnPreemptiveAttackWait;
 		}
 		else
@@ -1038,36 +1038,36 @@ public class DungeonBattleMain : BaseMonoBehaviour
 	/// </summary>
 	private void UpdateEnemyTurnAttack()
 	{
-		int num = Random.Range(0, 100);
+		int roll = Random.Range(0, 100);
 		MonsterActionTableData.Param actionTableParam = m_enemy.Action.MonsterActionTableParam;
-		int num2 = 0;
-		int num3 = 0;
+		int actionIndex = 0;
+		int cumulativeRate = 0;
 		for (int i = 0; i < AppDefine.MONSTER_ACTION_NUM; i++)
 		{
-			num3 += actionTableParam.m_actionRate[i];
-			if (num >= num3)
+			cumulativeRate += actionTableParam.m_actionRate[i];
+			if (roll >= cumulativeRate)
 			{
 				continue;
 			}
-			num2 = i;
+			actionIndex = i;
 			break;
 		}
 		UserData userData = GameManager.instance.UserData;
-		m_enemyAction = m_enemy.Action.MonsterActionData[num2];
-		int i_value = 0;
+		m_enemyAction = m_enemy.Action.MonsterActionData[actionIndex];
+		int damage = 0;
 		// Action id 1 deals no damage. Any other action deals at least 1 and leaves HP no lower
 		// than 0.
 		if (m_enemyAction.m_id != 1)
 		{
-			float num4 = Random.Range(0.9f, 1.1f);
-			i_value = (int)(((float)m_enemy.BaseParam.m_atk * m_enemyAction.m_damageRate - (float)userData.Defence) * num4);
-			if (i_value <= 0)
+			float randomRate = Random.Range(0.9f, 1.1f);
+			damage = (int)(((float)m_enemy.BaseParam.m_atk * m_enemyAction.m_damageRate - (float)userData.Defence) * randomRate);
+			if (damage <= 0)
 			{
-				i_value = 1;
+				damage = 1;
 			}
 			Debug.Log("EnemyAttackName:" + m_enemyAction.m_name);
 			int hp = userData.Hp;
-			userData.Hp -= i_value;
+			userData.Hp -= damage;
 			if (userData.Hp < 0)
 			{
 				userData.Hp = 0;
@@ -1076,15 +1076,15 @@ public class DungeonBattleMain : BaseMonoBehaviour
 		}
 		m_uiBattle.SetVisibleEnemyAttackName(i_flag: true);
 		m_uiBattle.SetEnemyAttackName(m_enemyAction.m_name);
-		m_uiBattle.PlayAnimEnemyAttack(m_enemyAction.m_id, i_value);
+		m_uiBattle.PlayAnimEnemyAttack(m_enemyAction.m_id, damage);
 		if (m_enemyAction.m_abnormalId > 0)
 		{
 			// The roll is between 1 and 10000, compared against the prevent value ×100. A prevent
 			// value of 30 blocks rolls up to 3000, giving a 70% chance to be afflicted.
-			int num5 = 100;
-			num = Random.Range(1, 100 * num5 + 1);
-			int num6 = userData.GetAbnormalPreventParam(m_enemyAction.m_abnormalId - 1) * num5;
-			m_bAbnormal = num6 < num;
+			int rateScale = 100;
+			roll = Random.Range(1, 100 * rateScale + 1);
+			int preventThreshold = userData.GetAbnormalPreventParam(m_enemyAction.m_abnormalId - 1) * rateScale;
+			m_bAbnormal = preventThreshold < roll;
 			if (m_bAbnormal)
 			{
 				// Newly inflicting Slow grants an extra attack this turn. If Slow is already
@@ -1274,31 +1274,31 @@ public class DungeonBattleMain : BaseMonoBehaviour
 
 	private void OpenDialogWindowDropItem()
 	{
-		List<DialogWindow.TextData> list = new List<DialogWindow.TextData>();
+		List<DialogWindow.TextData> textDataList = new List<DialogWindow.TextData>();
 		DialogWindow.TextData textData = new DialogWindow.TextData();
 		textData.ObjName = "Txt";
-		TextDataManager instance = TextDataManager.instance;
+		TextDataManager textDataManager = TextDataManager.instance;
 		EnemyData.DropItemInfo dropItem = m_enemy.DropItem;
 		ItemData.Param itemData = ItemDataManager.instance.GetItemData(dropItem.Id);
 		// A rarity prefix is added only for non-rune items above normal rarity. The text key is
 		// built from the rarity, so a rarity of 3 reads d_0302.
 		if (itemData.m_id > AppDefine.RUNE_COLOR_PERPLE_ITEM_ID && itemData.m_rarity > AppDefine.ITEM_RARITY_NORMAL)
 		{
-			textData.Text = textData.Text + instance.GetTextData($"d_030{itemData.m_rarity - 1}").m_text + " ";
+			textData.Text = textData.Text + textDataManager.GetTextData($"d_030{itemData.m_rarity - 1}").m_text + " ";
 		}
-		textData.Text += string.Format(instance.GetTextData("d_0200").m_text, itemData.m_name, dropItem.HaveNum);
+		textData.Text += string.Format(textDataManager.GetTextData("d_0200").m_text, itemData.m_name, dropItem.HaveNum);
 		textData.Text += "\n";
-		textData.Text += instance.GetTextData("d_0201").m_text;
-		list.Add(textData);
-		DialogWindowUtil.OpenWindow(DialogWindowManager.eType.S_OK, list, itemData.m_rarity, "se_002B", "se_003");
+		textData.Text += textDataManager.GetTextData("d_0201").m_text;
+		textDataList.Add(textData);
+		DialogWindowUtil.OpenWindow(DialogWindowManager.eType.S_OK, textDataList, itemData.m_rarity, "se_002B", "se_003");
 	}
 
 	private void UpdateBattleResultItemDrop()
 	{
-		DialogWindowManager.eButton eButton = DialogWindowUtil.ClickWindow();
+		DialogWindowManager.eButton button = DialogWindowUtil.ClickWindow();
 		// The turn-limit result shares this handler, so it goes through the same HP and floor
 		// alerts.
-		if (eButton != DialogWindowManager.eButton.INVALID && (eButton == DialogWindowManager.eButton.CLOSE || eButton == DialogWindowManager.eButton.C))
+		if (button != DialogWindowManager.eButton.INVALID && (button == DialogWindowManager.eButton.CLOSE || button == DialogWindowManager.eButton.C))
 		{
 			UserData userData = GameManager.instance.UserData;
 			// Alerts when the current share of max HP is at or below the rate. HpMax must be
@@ -1326,14 +1326,14 @@ public class DungeonBattleMain : BaseMonoBehaviour
 
 	private void OpenDialogWindowBattleTurn()
 	{
-		List<DialogWindow.TextData> list = new List<DialogWindow.TextData>();
+		List<DialogWindow.TextData> textDataList = new List<DialogWindow.TextData>();
 		DialogWindow.TextData textData = new DialogWindow.TextData
 		{
 			ObjName = "Txt"
 		};
 		textData.Text += string.Format(TextDataManager.instance.GetTextData("d_0501").m_text, m_uiBattle.GetEnemyNameText());
-		list.Add(textData);
-		DialogWindowUtil.OpenWindow(DialogWindowManager.eType.S_OK, list, 0, "se_002B", "se_003");
+		textDataList.Add(textData);
+		DialogWindowUtil.OpenWindow(DialogWindowManager.eType.S_OK, textDataList, 0, "se_002B", "se_003");
 	}
 
 	private void UpdateBattleResultBattleTurn()
@@ -1343,20 +1343,20 @@ public class DungeonBattleMain : BaseMonoBehaviour
 
 	private void OpenDialogWindowHpAlert()
 	{
-		List<DialogWindow.TextData> list = new List<DialogWindow.TextData>();
+		List<DialogWindow.TextData> textDataList = new List<DialogWindow.TextData>();
 		DialogWindow.TextData textData = new DialogWindow.TextData
 		{
 			ObjName = "Txt",
 			Text = TextDataManager.instance.GetTextData("d_1100").m_text
 		};
-		list.Add(textData);
-		DialogWindowUtil.OpenWindow(DialogWindowManager.eType.S_OK, list, 0, "se_002B", "se_003");
+		textDataList.Add(textData);
+		DialogWindowUtil.OpenWindow(DialogWindowManager.eType.S_OK, textDataList, 0, "se_002B", "se_003");
 	}
 
 	private void UpdateBattleResultHpAlert()
 	{
-		DialogWindowManager.eButton eButton = DialogWindowUtil.ClickWindow();
-		if (eButton != DialogWindowManager.eButton.INVALID && (eButton == DialogWindowManager.eButton.CLOSE || eButton == DialogWindowManager.eButton.C))
+		DialogWindowManager.eButton button = DialogWindowUtil.ClickWindow();
+		if (button != DialogWindowManager.eButton.INVALID && (button == DialogWindowManager.eButton.CLOSE || button == DialogWindowManager.eButton.C))
 		{
 			if (DungeonUtil.IsAlertFloorTurn())
 			{
@@ -1484,15 +1484,15 @@ public class DungeonBattleMain : BaseMonoBehaviour
 			GameManager.instance.IsFailedDungeon = true;
 			SceneManager.instance.CurrentSceneName = SceneManager.SCENE_HOME;
 			SceneManager.instance.NextSceneName = SceneManager.SCENE_HOME;
-			SaveDataManager instance = SaveDataManager.instance;
+			SaveDataManager saveDataManager = SaveDataManager.instance;
 			Debug.Log("Before:" + SceneManager.instance.CurrentSceneName);
-			instance.SystemData.ReflectAppToSaveData();
+			saveDataManager.SystemData.ReflectAppToSaveData();
 			Debug.Log("After:" + SceneManager.instance.CurrentSceneName);
-			instance.GameCommon.ReflectAppToSaveData();
-			instance.GameDungeon.ReflectAppToSaveData();
-			instance.SystemData.Save(true);
-			instance.GameCommon.Save(true);
-			instance.GameDungeon.Save(true);
+			saveDataManager.GameCommon.ReflectAppToSaveData();
+			saveDataManager.GameDungeon.ReflectAppToSaveData();
+			saveDataManager.SystemData.Save(true);
+			saveDataManager.GameCommon.Save(true);
+			saveDataManager.GameDungeon.Save(true);
 			SceneManager.instance.ChangeScene();
 			SetBattleState(eBattleState.WAIT_CHANGE_SCENE);
 		}
@@ -1518,7 +1518,7 @@ public class DungeonBattleMain : BaseMonoBehaviour
 			return false;
 		}
 		UserData userData = GameManager.instance.UserData;
-		int[] array = new int[5]
+		int[] runeStock = new int[5]
 		{
 			userData.RuneDataArray[0].ItemInfo.HaveNum,
 			userData.RuneDataArray[1].ItemInfo.HaveNum,
@@ -1529,9 +1529,9 @@ public class DungeonBattleMain : BaseMonoBehaviour
 		List<int> enemyDeck = m_battleDataManager.GetEnemyDeck();
 		for (int i = 0; i < enemyDeck.Count; i++)
 		{
-			int num = enemyDeck[i] - 1;
-			array[num]--;
-			if (array[num] < 0)
+			int colorIndex = enemyDeck[i] - 1;
+			runeStock[colorIndex]--;
+			if (runeStock[colorIndex] < 0)
 			{
 				return false;
 			}
