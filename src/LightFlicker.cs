@@ -57,29 +57,29 @@ public class LightFlicker : BaseMonoBehaviour
 
 	private void UpdateFlickerLightRangeAndFlickerIndensity()
 	{
-		int num = 0;
-		m_timerTotal[num] += Time.deltaTime;
+		int lightSlot = 0;
+		m_timerTotal[lightSlot] += Time.deltaTime;
 		// If the duration is zero, this gives infinity and the cycle completes on the very next
 		// frame.
-		float num2 = 1f / m_timerMoveFix[num];
-		float f = num2 * m_timerTotal[num];
+		float inverseDuration = 1f / m_timerMoveFix[lightSlot];
+		float f = inverseDuration * m_timerTotal[lightSlot];
 		if (f >= 1f)
 		{
 			f = 1f;
 		}
 		// One full sine period per cycle, so the pulse starts and ends at the base value. Example:
 		// f = 0.25 gives +1 and f = 0.75 gives -1.
-		float num3 = Mathf.Sin(6.2831855f * f);
-		base.light.intensity = m_baseIntensity + num3 * m_intensityRange;
+		float pulse = Mathf.Sin(6.2831855f * f);
+		base.light.intensity = m_baseIntensity + pulse * m_intensityRange;
 		// The dimming half of the pulse shrinks the range by m_lightRangeAttenuation. With the
 		// default of 2, the range dips only half as far as it grows.
-		if (num3 < 0f)
+		if (pulse < 0f)
 		{
-			base.light.range = m_baseLightRange + num3 * m_lightRangeFix / m_lightRangeAttenuation;
+			base.light.range = m_baseLightRange + pulse * m_lightRangeFix / m_lightRangeAttenuation;
 		}
 		else
 		{
-			base.light.range = m_baseLightRange + num3 * m_lightRangeFix;
+			base.light.range = m_baseLightRange + pulse * m_lightRangeFix;
 		}
 		if (f >= 1f)
 		{
@@ -93,10 +93,10 @@ public class LightFlicker : BaseMonoBehaviour
 
 	private void UpdateFlickerPosition()
 	{
-		int num = 1;
-		m_timerTotal[num] += Time.deltaTime;
-		float num2 = 1f / m_timerMoveFix[num];
-		float t = num2 * m_timerTotal[num];
+		int positionSlot = 1;
+		m_timerTotal[positionSlot] += Time.deltaTime;
+		float inverseDuration = 1f / m_timerMoveFix[positionSlot];
+		float t = inverseDuration * m_timerTotal[positionSlot];
 		if (t >= 1f)
 		{
 			t = 1f;
@@ -110,9 +110,9 @@ public class LightFlicker : BaseMonoBehaviour
 
 	private void SetFlickerPosition()
 	{
-		int num = 1;
-		m_timerTotal[num] = 0f;
-		m_timerMoveFix[num] = Random.Range(m_timerPositionMin, m_timerPositionMax);
+		int positionSlot = 1;
+		m_timerTotal[positionSlot] = 0f;
+		m_timerMoveFix[positionSlot] = Random.Range(m_timerPositionMin, m_timerPositionMax);
 		m_startPosition = base.transform.localPosition;
 		// The offset is absolute around the local origin, not added to the current position. Y
 		// goes from -y/2 to +y, so the light drifts upward more than downward.
@@ -121,9 +121,9 @@ public class LightFlicker : BaseMonoBehaviour
 
 	private void SetFlickerLightRange()
 	{
-		int num = 0;
-		m_timerTotal[num] = 0f;
-		m_timerMoveFix[num] = Random.Range(m_timerLightRangeMin, m_timerLightRangeMax);
+		int lightSlot = 0;
+		m_timerTotal[lightSlot] = 0f;
+		m_timerMoveFix[lightSlot] = Random.Range(m_timerLightRangeMin, m_timerLightRangeMax);
 		m_lightRangeFix = Random.Range(m_lightRangeMin, m_lightRangeMax);
 	}
 

@@ -41,16 +41,16 @@ public class MonsterDataManager : SingletonMono<MonsterDataManager>
 		enemyData.BaseParam = new MonsterData.Param(monsterData);
 		// Stored in a field that later Decide* steps read, so it must be set before they run.
 		m_floorMonsterTableData = GetFloorMonsterTableData(enemyData, i_isBoss);
-		int id = ((m_floorMonsterTableData.m_overwriteActionTableId != 0) ? m_floorMonsterTableData.m_overwriteActionTableId : monsterData.m_actionTableId);
-		MonsterActionTableData.Param monsterActionTableData = GetMonsterActionTableData(id);
+		int actionTableId = ((m_floorMonsterTableData.m_overwriteActionTableId != 0) ? m_floorMonsterTableData.m_overwriteActionTableId : monsterData.m_actionTableId);
+		MonsterActionTableData.Param monsterActionTableData = GetMonsterActionTableData(actionTableId);
 		enemyData.Action.MonsterActionTableParam = new MonsterActionTableData.Param(monsterActionTableData);
 		for (int i = 0; i < monsterActionTableData.m_actionId.Length; i++)
 		{
 			MonsterActionData.Param monsterActionData = GetMonsterActionData(monsterActionTableData.m_actionId[i]);
 			enemyData.Action.MonsterActionData[i] = new MonsterActionData.Param(monsterActionData);
 		}
-		int id2 = ((m_floorMonsterTableData.m_overwriteWeakPointTableId != 0) ? m_floorMonsterTableData.m_overwriteWeakPointTableId : monsterData.m_weakPointTableId);
-		MonsterWeakPointTableData.Param monsterWeakPointTableData = GetMonsterWeakPointTableData(id2);
+		int weakPointTableId = ((m_floorMonsterTableData.m_overwriteWeakPointTableId != 0) ? m_floorMonsterTableData.m_overwriteWeakPointTableId : monsterData.m_weakPointTableId);
+		MonsterWeakPointTableData.Param monsterWeakPointTableData = GetMonsterWeakPointTableData(weakPointTableId);
 		enemyData.WeakPointTableParam = new MonsterWeakPointTableData.Param(monsterWeakPointTableData);
 		MonsterDropItemTableData.Param monsterDropItemTableData = GetMonsterDropItemTableData(monsterData.m_itemDropTableId);
 		enemyData.DropItemTableParam = new MonsterDropItemTableData.Param(monsterDropItemTableData);
@@ -118,23 +118,23 @@ public class MonsterDataManager : SingletonMono<MonsterDataManager>
 	private DungeonFloorMonsterTableData.Detail GetFloorMonsterTableData(EnemyData i_enemy, bool i_isBoss = false)
 	{
 		DungeonFloorMonsterTableData.Param dungeonFloorMonsterTableData = SingletonMono<GameManager>.instance.DungeonDataInfo.GetDungeonGenerationData.DungeonFloorMonsterTableData;
-		DungeonFloorMonsterTableData.Detail[] detail = dungeonFloorMonsterTableData.m_detail;
-		foreach (DungeonFloorMonsterTableData.Detail detail2 in detail)
+		DungeonFloorMonsterTableData.Detail[] details = dungeonFloorMonsterTableData.m_detail;
+		foreach (DungeonFloorMonsterTableData.Detail detail in details)
 		{
-			if (detail2.m_enemyId != i_enemy.BaseParam.m_id)
+			if (detail.m_enemyId != i_enemy.BaseParam.m_id)
 			{
 				continue;
 			}
-			if (detail2.m_appearRate <= 0)
+			if (detail.m_appearRate <= 0)
 			{
 				continue;
 			}
 			// A boss only matches an entry whose appear rate is at least 100.
-			if (detail2.m_appearRate < 100 && i_isBoss)
+			if (detail.m_appearRate < 100 && i_isBoss)
 			{
 				continue;
 			}
-			return detail2;
+			return detail;
 		}
 		Debug.Log("モンスター強さ補正のデータが見つかりませんでした。[enemyId]" + i_enemy.BaseParam.m_id);
 		return null;
@@ -142,52 +142,52 @@ public class MonsterDataManager : SingletonMono<MonsterDataManager>
 
 	private void DecideWeakPointFrameNum(EnemyData i_enemy)
 	{
-		int num = 0;
-		int mONSTER_RUNE_FRAME_NUM = AppDefine.MONSTER_RUNE_FRAME_NUM;
-		for (int k = 0; k < mONSTER_RUNE_FRAME_NUM; k++)
+		int frameNum = 0;
+		int maxFrameNum = AppDefine.MONSTER_RUNE_FRAME_NUM;
+		for (int k = 0; k < maxFrameNum; k++)
 		{
 			// A rate of exactly 100 forces that frame count (index + 1) without a roll.
 			if (m_floorMonsterTableData.m_runeFrameNumRate[k] == 100)
 			{
-				num = k + 1;
+				frameNum = k + 1;
 				break;
 			}
 		}
-		if (num == 0)
+		if (frameNum == 0)
 		{
-			int num2 = 0;
-			int num3 = 0;
-			int[] array = new int[mONSTER_RUNE_FRAME_NUM];
-			int[] array2 = new int[mONSTER_RUNE_FRAME_NUM];
-			for (int i = 0; i < mONSTER_RUNE_FRAME_NUM; i++)
+			int rateSum = 0;
+			int entryCount = 0;
+			int[] thresholds = new int[maxFrameNum];
+			int[] frameNums = new int[maxFrameNum];
+			for (int i = 0; i < maxFrameNum; i++)
 			{
 				if (m_floorMonsterTableData.m_runeFrameNumRate[i] != 0)
 				{
-					num2 += m_floorMonsterTableData.m_runeFrameNumRate[i];
+					rateSum += m_floorMonsterTableData.m_runeFrameNumRate[i];
 					// Cumulative weights for nonzero rates only. Example: rates 30 and 70 give
 					// thresholds 30 and 100, and a roll of 45 picks the second.
-					array[num3] = num2;
-					array2[num3] = i + 1;
-					num3++;
+					thresholds[entryCount] = rateSum;
+					frameNums[entryCount] = i + 1;
+					entryCount++;
 				}
 			}
-			int num4 = Random.Range(0, num2);
-			for (int j = 0; j < mONSTER_RUNE_FRAME_NUM; j++)
+			int roll = Random.Range(0, rateSum);
+			for (int j = 0; j < maxFrameNum; j++)
 			{
-				if (array[j] > num4)
+				if (thresholds[j] > roll)
 				{
-					num = array2[j];
+					frameNum = frameNums[j];
 					break;
 				}
 			}
 			// Reached when every rate is zero. Falls back to a single frame.
-			if (num == 0)
+			if (frameNum == 0)
 			{
 				Debug.Log("敵デッキ枠数がおかしい");
-				num = 1;
+				frameNum = 1;
 			}
 		}
-		i_enemy.WeakPointFrameNum = num;
+		i_enemy.WeakPointFrameNum = frameNum;
 		Debug.Log("id:" + i_enemy.BaseParam.m_id + "[" + i_enemy.BaseParam.m_name + "]" + "\nWeakPointFrameNum:" + i_enemy.WeakPointFrameNum);
 	}
 
@@ -195,12 +195,12 @@ public class MonsterDataManager : SingletonMono<MonsterDataManager>
 	{
 		// The level shown is the strength id divided by 10 and rounded up, with a minimum of 1.
 		// Example: 23 gives Lv.3.
-		float num = Mathf.Ceil((float)m_floorMonsterTableData.m_strengthId / 10f);
-		if (num < 1f)
+		float level = Mathf.Ceil((float)m_floorMonsterTableData.m_strengthId / 10f);
+		if (level < 1f)
 		{
-			num = 1f;
+			level = 1f;
 		}
-		i_enemy.BaseParam.m_name = $"Lv.{num} {i_enemy.BaseParam.m_name}";
+		i_enemy.BaseParam.m_name = $"Lv.{level} {i_enemy.BaseParam.m_name}";
 		i_enemy.BaseParam.m_atk = m_floorMonsterTableData.m_overwriteAttack;
 		if (i_enemy.BaseParam.m_atk < 0)
 		{
@@ -212,9 +212,9 @@ public class MonsterDataManager : SingletonMono<MonsterDataManager>
 			i_enemy.BaseParam.m_def = 0;
 		}
 		i_enemy.BaseParam.m_hpMax = m_floorMonsterTableData.m_overwriteHp;
-		float num2 = i_enemy.BaseParam.m_hpMax;
+		float baseHp = i_enemy.BaseParam.m_hpMax;
 		// WeakPointFrameNum must be from 1 to 4, or this index falls outside the table.
-		i_enemy.BaseParam.m_hpMax = (int)(num2 * m_weakPointReviseTable[i_enemy.WeakPointFrameNum - 1]);
+		i_enemy.BaseParam.m_hpMax = (int)(baseHp * m_weakPointReviseTable[i_enemy.WeakPointFrameNum - 1]);
 		if (i_enemy.BaseParam.m_hpMax <= 0)
 		{
 			i_enemy.BaseParam.m_hpMax = 1;
@@ -229,35 +229,35 @@ public class MonsterDataManager : SingletonMono<MonsterDataManager>
 		}
 		m_rateDataList.Clear();
 		MonsterDropItemTableData.Param dropItemTableParam = i_enemy.DropItemTableParam;
-		int mONSTER_DROP_ITEM_PATTERN_NUM = AppDefine.MONSTER_DROP_ITEM_PATTERN_NUM;
-		int num = 0;
-		int num2 = 0;
-		int num3 = 100;
+		int patternNum = AppDefine.MONSTER_DROP_ITEM_PATTERN_NUM;
+		int rateSum = 0;
+		int rate = 0;
+		int rateScale = 100;
 		DungeonDataInfo dungeonDataInfo = SingletonMono<GameManager>.instance.DungeonDataInfo;
 		// Only pattern 1's rate gets the 1.5× boost, and it is floored. Example: 15 becomes 22.
-		float num4 = ((dungeonDataInfo.RareDropRateUp == 1) ? 1.5f : 1f);
-		for (int i = 0; i < mONSTER_DROP_ITEM_PATTERN_NUM; i++)
+		float rareMultiplier = ((dungeonDataInfo.RareDropRateUp == 1) ? 1.5f : 1f);
+		for (int i = 0; i < patternNum; i++)
 		{
-			num2 = m_floorMonsterTableData.m_itemDropRate[i];
-			if (num2 != 0)
+			rate = m_floorMonsterTableData.m_itemDropRate[i];
+			if (rate != 0)
 			{
 				if (i == 1)
 				{
-					num2 = (int)Mathf.Floor((float)num2 * num4);
+					rate = (int)Mathf.Floor((float)rate * rareMultiplier);
 				}
 				// Each weight is scaled by 100 before being accumulated into cumulative thresholds
 				// for the roll below.
-				num += num2 * num3;
-				m_rateDataList.Add(new RateData(i, num));
+				rateSum += rate * rateScale;
+				m_rateDataList.Add(new RateData(i, rateSum));
 			}
 		}
 		if (m_rateDataList.Count != 0)
 		{
-			int num5 = Random.Range(0, num);
+			int roll = Random.Range(0, rateSum);
 			EnemyData.DropItemInfo dropItem = i_enemy.DropItem;
 			foreach (RateData rateData in m_rateDataList)
 			{
-				if (rateData.m_selectCount <= 0 && num5 < rateData.m_rateSum)
+				if (rateData.m_selectCount <= 0 && roll < rateData.m_rateSum)
 				{
 					MonsterDropItemTableData.Detail detail = dropItemTableParam.m_detail[rateData.m_index];
 					dropItem.Id = detail.m_itemId;
