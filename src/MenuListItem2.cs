@@ -163,26 +163,26 @@ public class MenuListItem2 : MonoBehaviour
 	{
 		if (!(m_ScrollView == null) && m_ItemSize > 0)
 		{
-			foreach (ItemInfo item2 in m_ItemList)
+			foreach (ItemInfo oldItem in m_ItemList)
 			{
-				UnityEngine.Object.Destroy(item2.item.gameObject);
+				UnityEngine.Object.Destroy(oldItem.item.gameObject);
 			}
 			m_ItemList.Clear();
-			Transform transform = m_itemPrefab.transform;
-			string text = transform.name + "_";
+			Transform prefabTransform = m_itemPrefab.transform;
+			string namePrefix = prefabTransform.name + "_";
 			// The configured offset is reduced by half an item because item positions are centres.
 			// Example: offset 40 with item size 60 gives 10.
 			m_CalculatedStartOffset = Mathf.Max(0, m_ItemStartOffset - m_ItemSize / 2);
 			if (m_IsHorizontal)
 			{
 				m_ItemStartPosition.x = m_PanelCorners[0].x + (float)m_ItemSize * 0.5f + (float)m_CalculatedStartOffset;
-				m_ItemStartPosition.y = transform.localPosition.y;
+				m_ItemStartPosition.y = prefabTransform.localPosition.y;
 				m_PositionDir = new Vector3(1f, 0f);
 				m_ItemDelta = m_PositionDir * m_ItemSize;
 			}
 			else
 			{
-				m_ItemStartPosition.x = transform.localPosition.x;
+				m_ItemStartPosition.x = prefabTransform.localPosition.x;
 				// Vertical lists grow downward from the panel's top edge, starting half an item
 				// below it.
 				m_ItemStartPosition.y = m_PanelCorners[2].y - (float)m_ItemSize * 0.5f - (float)m_CalculatedStartOffset;
@@ -202,14 +202,14 @@ public class MenuListItem2 : MonoBehaviour
 			{
 				if (i >= m_ItemList.Count)
 				{
-					GameObject gameObject = UnityEngine.Object.Instantiate(transform.gameObject) as GameObject;
-					gameObject.transform.parent = m_Transform;
-					gameObject.transform.localRotation = transform.localRotation;
-					gameObject.transform.localScale = transform.localScale;
-					m_ItemList.Add(new ItemInfo(gameObject.transform));
+					GameObject itemObject = UnityEngine.Object.Instantiate(prefabTransform.gameObject) as GameObject;
+					itemObject.transform.parent = m_Transform;
+					itemObject.transform.localRotation = prefabTransform.localRotation;
+					itemObject.transform.localScale = prefabTransform.localScale;
+					m_ItemList.Add(new ItemInfo(itemObject.transform));
 				}
 				itemInfo = m_ItemList[i];
-				itemInfo.item.name = text + i;
+				itemInfo.item.name = namePrefix + i;
 				if (m_OnSetupItemCallback != null)
 				{
 					m_ItemList[i].position_index = i;
@@ -234,29 +234,29 @@ public class MenuListItem2 : MonoBehaviour
 		// This invisible widget sets the scrollable extent: the item count times the item size,
 		// plus the start offset.
 		m_ScrollAreaSize = m_ItemSize * m_ItemPositionNum + m_CalculatedStartOffset;
-		Vector3 vector = Vector3.Lerp(m_PanelCorners[0], m_PanelCorners[2], 0.5f);
+		Vector3 panelCenter = Vector3.Lerp(m_PanelCorners[0], m_PanelCorners[2], 0.5f);
 		if (m_ScrollArea == null)
 		{
-			GameObject gameObject = new GameObject("ScrollArea");
-			gameObject.transform.parent = m_Transform.parent;
-			gameObject.layer = base.gameObject.layer;
-			gameObject.transform.localRotation = Quaternion.identity;
-			gameObject.transform.localScale = Vector3.one;
-			m_ScrollArea = gameObject.AddComponent<UIWidget>();
+			GameObject scrollAreaObject = new GameObject("ScrollArea");
+			scrollAreaObject.transform.parent = m_Transform.parent;
+			scrollAreaObject.layer = base.gameObject.layer;
+			scrollAreaObject.transform.localRotation = Quaternion.identity;
+			scrollAreaObject.transform.localScale = Vector3.one;
+			m_ScrollArea = scrollAreaObject.AddComponent<UIWidget>();
 		}
 		if (m_IsHorizontal)
 		{
 			m_ScrollArea.pivot = UIWidget.Pivot.Left;
 			m_ScrollArea.width = m_ScrollAreaSize;
 			m_ScrollArea.height = (int)(m_PanelCorners[2].y - m_PanelCorners[0].y);
-			m_ScrollArea.transform.localPosition = new Vector3(m_PanelCorners[0].x, vector.y);
+			m_ScrollArea.transform.localPosition = new Vector3(m_PanelCorners[0].x, panelCenter.y);
 		}
 		else
 		{
 			m_ScrollArea.pivot = UIWidget.Pivot.Top;
 			m_ScrollArea.width = (int)(m_PanelCorners[2].x - m_PanelCorners[0].x);
 			m_ScrollArea.height = m_ScrollAreaSize;
-			m_ScrollArea.transform.localPosition = new Vector3(vector.x, m_PanelCorners[2].y);
+			m_ScrollArea.transform.localPosition = new Vector3(panelCenter.x, m_PanelCorners[2].y);
 		}
 		m_ScrollView.UpdateScrollbars();
 		m_IsDirty = true;
@@ -283,30 +283,30 @@ public class MenuListItem2 : MonoBehaviour
 		{
 			return;
 		}
-		int num = m_CurrentTopItemPositionIndex;
+		int topPositionIndex = m_CurrentTopItemPositionIndex;
 		// Index of the first visible position, derived from the clip offset. Vertical scrolling
 		// moves the clip negatively, so the sign is flipped.
-		num = ((!m_IsHorizontal) ? ((int)((0f - (m_Panel.clipOffset.y + (float)m_CalculatedStartOffset)) / (float)m_ItemSize)) : ((int)((m_Panel.clipOffset.x - (float)m_CalculatedStartOffset) / (float)m_ItemSize)));
-		if (m_IsDirty || m_CurrentTopItemPositionIndex != num)
+		topPositionIndex = ((!m_IsHorizontal) ? ((int)((0f - (m_Panel.clipOffset.y + (float)m_CalculatedStartOffset)) / (float)m_ItemSize)) : ((int)((m_Panel.clipOffset.x - (float)m_CalculatedStartOffset) / (float)m_ItemSize)));
+		if (m_IsDirty || m_CurrentTopItemPositionIndex != topPositionIndex)
 		{
-			m_CurrentTopItemPositionIndex = num;
+			m_CurrentTopItemPositionIndex = topPositionIndex;
 			int count = m_ItemList.Count;
 			// The pool is used as a ring. The pool slot for position p is p mod count, adjusted so
 			// that negative positions still land in range.
-			int num2 = num % count;
-			if (num2 < 0)
+			int poolIndex = topPositionIndex % count;
+			if (poolIndex < 0)
 			{
-				num2 += count;
+				poolIndex += count;
 			}
 			ItemInfo itemInfo = null;
-			int i = num;
-			for (int j = 0; j < count; j++, num2++, i++)
+			int i = topPositionIndex;
+			for (int j = 0; j < count; j++, poolIndex++, i++)
 			{
-				if (num2 >= count)
+				if (poolIndex >= count)
 				{
-					num2 -= count;
+					poolIndex -= count;
 				}
-				itemInfo = m_ItemList[num2];
+				itemInfo = m_ItemList[poolIndex];
 				// When nothing is dirty, items already at the right position are skipped. This
 				// keeps callbacks down to the items that change while scrolling.
 				if (!m_IsDirty && itemInfo.position_index == i)
@@ -314,7 +314,7 @@ public class MenuListItem2 : MonoBehaviour
 					continue;
 				}
 				itemInfo.position_index = i;
-				int num3 = i;
+				int positionIndex = i;
 				// Positions outside the content range keep their old place unless a full refresh
 				// is forced. On a full refresh, positions past the end are stacked at the last
 				// pool-sized block.
@@ -322,11 +322,11 @@ public class MenuListItem2 : MonoBehaviour
 				{
 					if (i >= ItemPositionNum)
 					{
-						num3 = ItemPositionNum - m_ContentItemNum;
+						positionIndex = ItemPositionNum - m_ContentItemNum;
 					}
-					itemInfo.item.localPosition = m_ItemStartPosition + m_ItemDelta * num3;
+					itemInfo.item.localPosition = m_ItemStartPosition + m_ItemDelta * positionIndex;
 				}
-				UpdateItem(itemInfo.item, num2, num3);
+				UpdateItem(itemInfo.item, poolIndex, positionIndex);
 			}
 		}
 	}
@@ -361,23 +361,23 @@ public class MenuListItem2 : MonoBehaviour
 			// Stops OnMove from reshuffling items while the view is being moved programmatically.
 			m_IsIgnoreUpdateItemList = true;
 			m_ScrollView.ResetPosition();
-			Vector3 vector = new Vector3(m_Panel.clipOffset.x, m_Panel.clipOffset.y, 0f);
-			Vector3 vector2 = vector;
-			float b = i_Position;
+			Vector3 currentOffset = new Vector3(m_Panel.clipOffset.x, m_Panel.clipOffset.y, 0f);
+			Vector3 targetOffset = currentOffset;
+			float scrollPosition = i_Position;
 			// Clamped so the view cannot scroll past the end. A list shorter than the panel clamps
 			// to 0.
-			b = Mathf.Min(b, m_ScrollAreaSize - m_PanelSize);
-			b = Mathf.Max(b, 0f);
-			vector2 = m_PositionDir * b;
+			scrollPosition = Mathf.Min(scrollPosition, m_ScrollAreaSize - m_PanelSize);
+			scrollPosition = Mathf.Max(scrollPosition, 0f);
+			targetOffset = m_PositionDir * scrollPosition;
 			if (m_IsHorizontal)
 			{
-				vector2.y = vector.y;
+				targetOffset.y = currentOffset.y;
 			}
 			else
 			{
-				vector2.x = vector.x;
+				targetOffset.x = currentOffset.x;
 			}
-			m_ScrollView.MoveRelative(vector - vector2);
+			m_ScrollView.MoveRelative(currentOffset - targetOffset);
 			m_IsIgnoreUpdateItemList = false;
 		}
 	}
@@ -464,10 +464,10 @@ public class MenuListItem2 : MonoBehaviour
 	{
 		if (!(m_ScrollView == null))
 		{
-			UIScrollBar uIScrollBar = (UIScrollBar)m_ScrollView.verticalScrollBar;
+			UIScrollBar scrollBar = (UIScrollBar)m_ScrollView.verticalScrollBar;
 			if (IsValidVerticalScrollBar(m_ScrollView))
 			{
-				uIScrollBar.value = 0f;
+				scrollBar.value = 0f;
 				m_ScrollView.UpdateScrollbars();
 			}
 		}

@@ -214,8 +214,8 @@ public class TitleMain : BaseMonoBehaviour
 	{
 		// IsClick returns the index of the first clicked button, or -1 when none is clicked; any
 		// button index starts the game.
-		int num = this.m_uiTitle.IsClick();
-		if (num == -1)
+		int clickedIndex = this.m_uiTitle.IsClick();
+		if (clickedIndex == -1)
 		{
 			return;
 		}
@@ -329,14 +329,14 @@ public class TitleMain : BaseMonoBehaviour
 		}
 		else
 		{
-			GameManager instance = ga.SingletonMono<GameManager>.instance;
-			instance.SecretKey = getApiKey.GetSecretKey;
-			instance.AnswerKey = getApiKey.GetAnswerKey;
-			SaveDataManager instance2 = ga.SingletonMono<SaveDataManager>.instance;
+			GameManager gameManager = ga.SingletonMono<GameManager>.instance;
+			gameManager.SecretKey = getApiKey.GetSecretKey;
+			gameManager.AnswerKey = getApiKey.GetAnswerKey;
+			SaveDataManager saveDataManager = ga.SingletonMono<SaveDataManager>.instance;
 			// Keys are copied into the system save and written immediately, so the next launch
 			// skips the request.
-			instance2.SystemData.ReflectAppToSaveData();
-			instance2.SystemData.Save(true);
+			saveDataManager.SystemData.ReflectAppToSaveData();
+			saveDataManager.SystemData.Save(true);
 			this.m_state = TitleMain.eState.CHECK_DL_ASSET_BUNDLE;
 		}
 	}
@@ -434,18 +434,18 @@ public class TitleMain : BaseMonoBehaviour
 
 	private void UpdateCheckConsumedVm()
 	{
-		VirtualMoneyShopController instance = ga.SingletonMono<VirtualMoneyShopController>.instance;
+		VirtualMoneyShopController shopController = ga.SingletonMono<VirtualMoneyShopController>.instance;
 		string beforeSceneName = "UiTitle";
 		// Unconsumed purchases are settled before leaving the title; CONSUME_VM waits while the
 		// controller reports IsUpdate.
-		instance.StartCheckUnConsumedItem(beforeSceneName);
+		shopController.StartCheckUnConsumedItem(beforeSceneName);
 		this.m_state = TitleMain.eState.CONSUME_VM;
 	}
 
 	private void UpdateConsumeVm()
 	{
-		VirtualMoneyShopController instance = ga.SingletonMono<VirtualMoneyShopController>.instance;
-		if (instance.IsUpdate)
+		VirtualMoneyShopController shopController = ga.SingletonMono<VirtualMoneyShopController>.instance;
+		if (shopController.IsUpdate)
 		{
 			return;
 		}
@@ -456,8 +456,8 @@ public class TitleMain : BaseMonoBehaviour
 	{
 		// Any button other than INVALID dismisses the error and returns to the title; every error
 		// path recovers the same way.
-		DialogWindowManager.eButton eButton = DialogWindowUtil.ClickWindow();
-		if (eButton != DialogWindowManager.eButton.INVALID)
+		DialogWindowManager.eButton clickedButton = DialogWindowUtil.ClickWindow();
+		if (clickedButton != DialogWindowManager.eButton.INVALID)
 		{
 			this.SetupBackPreTitle();
 		}
@@ -540,57 +540,57 @@ public class TitleMain : BaseMonoBehaviour
 		while (i < listSize);
 		// Each table is looked up by name and handed to its manager. Every lookup needs its bundle
 		// already loaded by the loop above.
-		UnityEngine.Object obj = null;
-		obj = assetBundleMng.GetAssetFromPoolForAsset(assetDataMng.GetAssetData("PurchaseCostData").m_id);
-		ga.SingletonMono<PurchaseCostDataManager>.instance.SetPurchaseCostData(obj as PurchaseCostData);
-		obj = assetBundleMng.GetAssetFromPoolForAsset(assetDataMng.GetAssetData("SerialCodeData").m_id);
-		ga.SingletonMono<SerialCodeDataManager>.instance.SetSerialCodeData(obj as SerialCodeData);
-		obj = assetBundleMng.GetAssetFromPoolForAsset(assetDataMng.GetAssetData("ListenData").m_id);
-		ga.SingletonMono<ListenDataManager>.instance.SetListenData(obj as ListenData);
-		obj = assetBundleMng.GetAssetFromPoolForAsset(assetDataMng.GetAssetData("QuestData").m_id);
-		ga.SingletonMono<QuestDataManager>.instance.SetQuestData(obj as QuestData);
-		obj = assetBundleMng.GetAssetFromPoolForAsset(assetDataMng.GetAssetData("ScenarioTextData").m_id);
-		ga.SingletonMono<ScenarioDataManager>.instance.SetScenarioTextData(obj as TextData);
-		obj = assetBundleMng.GetAssetFromPoolForAsset(assetDataMng.GetAssetData("ScenarioData").m_id);
-		ga.SingletonMono<ScenarioDataManager>.instance.SetScenarioData(obj as ScenarioData);
-		obj = assetBundleMng.GetAssetFromPoolForAsset(assetDataMng.GetAssetData("ItemData").m_id);
-		ga.SingletonMono<ItemDataManager>.instance.SetItemData(obj as ItemData);
-		obj = assetBundleMng.GetAssetFromPoolForAsset(assetDataMng.GetAssetData("ShopData").m_id);
-		ga.SingletonMono<ShopDataManager>.instance.SetShopData(obj as ShopData);
-		obj = assetBundleMng.GetAssetFromPoolForAsset(assetDataMng.GetAssetData("TextData").m_id);
-		ga.SingletonMono<TextDataManager>.instance.SetTextData(obj as TextData);
-		obj = assetBundleMng.GetAssetFromPoolForAsset(assetDataMng.GetAssetData("PlayerBaseData").m_id);
-		ga.SingletonMono<PlayerBaseDataManager>.instance.SetPlayerBaseData(obj as PlayerBaseData);
-		obj = assetBundleMng.GetAssetFromPoolForAsset(assetDataMng.GetAssetData("MonsterData").m_id);
-		ga.SingletonMono<MonsterDataManager>.instance.SetMonsterData(obj as MonsterData);
-		obj = assetBundleMng.GetAssetFromPoolForAsset(assetDataMng.GetAssetData("MonsterActionData").m_id);
-		ga.SingletonMono<MonsterDataManager>.instance.SetMonsterActionData(obj as MonsterActionData);
-		obj = assetBundleMng.GetAssetFromPoolForAsset(assetDataMng.GetAssetData("MonsterActionTableData").m_id);
-		ga.SingletonMono<MonsterDataManager>.instance.SetMonsterActionTableData(obj as MonsterActionTableData);
-		obj = assetBundleMng.GetAssetFromPoolForAsset(assetDataMng.GetAssetData("MonsterWeakPointTableData").m_id);
-		ga.SingletonMono<MonsterDataManager>.instance.SetMonsterWeakPointTableData(obj as MonsterWeakPointTableData);
-		obj = assetBundleMng.GetAssetFromPoolForAsset(assetDataMng.GetAssetData("MonsterDropItemTableData").m_id);
-		ga.SingletonMono<MonsterDataManager>.instance.SetMonsterDropItemTableData(obj as MonsterDropItemTableData);
-		obj = assetBundleMng.GetAssetFromPoolForAsset(assetDataMng.GetAssetData("MonsterDisplayData").m_id);
-		ga.SingletonMono<MonsterDataManager>.instance.SetMonsterDisplayData(obj as MonsterDisplayData);
-		obj = assetBundleMng.GetAssetFromPoolForAsset(assetDataMng.GetAssetData("MonsterStrengthCriteriaData").m_id);
-		ga.SingletonMono<MonsterDataManager>.instance.SetMonsterStrengthCriteriaData(obj as MonsterStrengthCriteriaData);
-		obj = assetBundleMng.GetAssetFromPoolForAsset(assetDataMng.GetAssetData("DungeonData").m_id);
-		ga.SingletonMono<DungeonDataManager>.instance.SetDungeonData(obj as DungeonData);
-		obj = assetBundleMng.GetAssetFromPoolForAsset(assetDataMng.GetAssetData("DungeonFloorData").m_id);
-		ga.SingletonMono<DungeonDataManager>.instance.SetDungeonFloorData(obj as DungeonFloorData);
-		obj = assetBundleMng.GetAssetFromPoolForAsset(assetDataMng.GetAssetData("DungeonFloorMonsterTableData").m_id);
-		ga.SingletonMono<DungeonDataManager>.instance.SetDungeonFloorMonsterTableData(obj as DungeonFloorMonsterTableData);
-		obj = assetBundleMng.GetAssetFromPoolForAsset(assetDataMng.GetAssetData("DungeonFloorTreasureBoxTableData").m_id);
-		ga.SingletonMono<DungeonDataManager>.instance.SetDungeonFloorTreasureBoxTableData(obj as DungeonFloorTreasureBoxTableData);
-		obj = assetBundleMng.GetAssetFromPoolForAsset(assetDataMng.GetAssetData("DungeonFloorTrapTableData").m_id);
-		ga.SingletonMono<DungeonDataManager>.instance.SetDungeonFloorTrapTableData(obj as DungeonFloorTrapTableData);
-		obj = assetBundleMng.GetAssetFromPoolForAsset(assetDataMng.GetAssetData("TrapData").m_id);
-		ga.SingletonMono<DungeonDataManager>.instance.SetTrapData(obj as TrapData);
-		obj = assetBundleMng.GetAssetFromPoolForAsset(assetDataMng.GetAssetData("MonsterStrengthTableData").m_id);
-		ga.SingletonMono<DungeonDataManager>.instance.SetMonsterStrengthTableData(obj as MonsterStrengthTableData);
-		obj = assetBundleMng.GetAssetFromPoolForAsset(assetDataMng.GetAssetData("BillingStoreData").m_id);
-		ga.SingletonMono<BillingStoreDataManager>.instance.SetData(obj as BillingStoreData);
+		UnityEngine.Object asset = null;
+		asset = assetBundleMng.GetAssetFromPoolForAsset(assetDataMng.GetAssetData("PurchaseCostData").m_id);
+		ga.SingletonMono<PurchaseCostDataManager>.instance.SetPurchaseCostData(asset as PurchaseCostData);
+		asset = assetBundleMng.GetAssetFromPoolForAsset(assetDataMng.GetAssetData("SerialCodeData").m_id);
+		ga.SingletonMono<SerialCodeDataManager>.instance.SetSerialCodeData(asset as SerialCodeData);
+		asset = assetBundleMng.GetAssetFromPoolForAsset(assetDataMng.GetAssetData("ListenData").m_id);
+		ga.SingletonMono<ListenDataManager>.instance.SetListenData(asset as ListenData);
+		asset = assetBundleMng.GetAssetFromPoolForAsset(assetDataMng.GetAssetData("QuestData").m_id);
+		ga.SingletonMono<QuestDataManager>.instance.SetQuestData(asset as QuestData);
+		asset = assetBundleMng.GetAssetFromPoolForAsset(assetDataMng.GetAssetData("ScenarioTextData").m_id);
+		ga.SingletonMono<ScenarioDataManager>.instance.SetScenarioTextData(asset as TextData);
+		asset = assetBundleMng.GetAssetFromPoolForAsset(assetDataMng.GetAssetData("ScenarioData").m_id);
+		ga.SingletonMono<ScenarioDataManager>.instance.SetScenarioData(asset as ScenarioData);
+		asset = assetBundleMng.GetAssetFromPoolForAsset(assetDataMng.GetAssetData("ItemData").m_id);
+		ga.SingletonMono<ItemDataManager>.instance.SetItemData(asset as ItemData);
+		asset = assetBundleMng.GetAssetFromPoolForAsset(assetDataMng.GetAssetData("ShopData").m_id);
+		ga.SingletonMono<ShopDataManager>.instance.SetShopData(asset as ShopData);
+		asset = assetBundleMng.GetAssetFromPoolForAsset(assetDataMng.GetAssetData("TextData").m_id);
+		ga.SingletonMono<TextDataManager>.instance.SetTextData(asset as TextData);
+		asset = assetBundleMng.GetAssetFromPoolForAsset(assetDataMng.GetAssetData("PlayerBaseData").m_id);
+		ga.SingletonMono<PlayerBaseDataManager>.instance.SetPlayerBaseData(asset as PlayerBaseData);
+		asset = assetBundleMng.GetAssetFromPoolForAsset(assetDataMng.GetAssetData("MonsterData").m_id);
+		ga.SingletonMono<MonsterDataManager>.instance.SetMonsterData(asset as MonsterData);
+		asset = assetBundleMng.GetAssetFromPoolForAsset(assetDataMng.GetAssetData("MonsterActionData").m_id);
+		ga.SingletonMono<MonsterDataManager>.instance.SetMonsterActionData(asset as MonsterActionData);
+		asset = assetBundleMng.GetAssetFromPoolForAsset(assetDataMng.GetAssetData("MonsterActionTableData").m_id);
+		ga.SingletonMono<MonsterDataManager>.instance.SetMonsterActionTableData(asset as MonsterActionTableData);
+		asset = assetBundleMng.GetAssetFromPoolForAsset(assetDataMng.GetAssetData("MonsterWeakPointTableData").m_id);
+		ga.SingletonMono<MonsterDataManager>.instance.SetMonsterWeakPointTableData(asset as MonsterWeakPointTableData);
+		asset = assetBundleMng.GetAssetFromPoolForAsset(assetDataMng.GetAssetData("MonsterDropItemTableData").m_id);
+		ga.SingletonMono<MonsterDataManager>.instance.SetMonsterDropItemTableData(asset as MonsterDropItemTableData);
+		asset = assetBundleMng.GetAssetFromPoolForAsset(assetDataMng.GetAssetData("MonsterDisplayData").m_id);
+		ga.SingletonMono<MonsterDataManager>.instance.SetMonsterDisplayData(asset as MonsterDisplayData);
+		asset = assetBundleMng.GetAssetFromPoolForAsset(assetDataMng.GetAssetData("MonsterStrengthCriteriaData").m_id);
+		ga.SingletonMono<MonsterDataManager>.instance.SetMonsterStrengthCriteriaData(asset as MonsterStrengthCriteriaData);
+		asset = assetBundleMng.GetAssetFromPoolForAsset(assetDataMng.GetAssetData("DungeonData").m_id);
+		ga.SingletonMono<DungeonDataManager>.instance.SetDungeonData(asset as DungeonData);
+		asset = assetBundleMng.GetAssetFromPoolForAsset(assetDataMng.GetAssetData("DungeonFloorData").m_id);
+		ga.SingletonMono<DungeonDataManager>.instance.SetDungeonFloorData(asset as DungeonFloorData);
+		asset = assetBundleMng.GetAssetFromPoolForAsset(assetDataMng.GetAssetData("DungeonFloorMonsterTableData").m_id);
+		ga.SingletonMono<DungeonDataManager>.instance.SetDungeonFloorMonsterTableData(asset as DungeonFloorMonsterTableData);
+		asset = assetBundleMng.GetAssetFromPoolForAsset(assetDataMng.GetAssetData("DungeonFloorTreasureBoxTableData").m_id);
+		ga.SingletonMono<DungeonDataManager>.instance.SetDungeonFloorTreasureBoxTableData(asset as DungeonFloorTreasureBoxTableData);
+		asset = assetBundleMng.GetAssetFromPoolForAsset(assetDataMng.GetAssetData("DungeonFloorTrapTableData").m_id);
+		ga.SingletonMono<DungeonDataManager>.instance.SetDungeonFloorTrapTableData(asset as DungeonFloorTrapTableData);
+		asset = assetBundleMng.GetAssetFromPoolForAsset(assetDataMng.GetAssetData("TrapData").m_id);
+		ga.SingletonMono<DungeonDataManager>.instance.SetTrapData(asset as TrapData);
+		asset = assetBundleMng.GetAssetFromPoolForAsset(assetDataMng.GetAssetData("MonsterStrengthTableData").m_id);
+		ga.SingletonMono<DungeonDataManager>.instance.SetMonsterStrengthTableData(asset as MonsterStrengthTableData);
+		asset = assetBundleMng.GetAssetFromPoolForAsset(assetDataMng.GetAssetData("BillingStoreData").m_id);
+		ga.SingletonMono<BillingStoreDataManager>.instance.SetData(asset as BillingStoreData);
 		SaveDataVersion sdv = ga.SingletonMono<SaveDataManager>.instance.Version;
 		// Game data is created before the save slots load, so loaded saves are reflected onto
 		// existing objects.

@@ -47,16 +47,16 @@ public class UiTitle : BaseMonoBehaviour
 	/// </summary>
 	public int IsClick()
 	{
-		int num = 0;
+		int buttonIndex = 0;
 		CommonButton[] uiButton = this.m_uiButton;
 		for (int i = 0; i < uiButton.Length; i++)
 		{
-			CommonButton commonButton = uiButton[i];
-			if (commonButton.IsClick)
+			CommonButton button = uiButton[i];
+			if (button.IsClick)
 			{
-				return num;
+				return buttonIndex;
 			}
-			num++;
+			buttonIndex++;
 		}
 		return -1;
 	}
@@ -66,8 +66,8 @@ public class UiTitle : BaseMonoBehaviour
 		CommonButton[] uiButton = this.m_uiButton;
 		for (int i = 0; i < uiButton.Length; i++)
 		{
-			CommonButton commonButton = uiButton[i];
-			commonButton.ResetState();
+			CommonButton button = uiButton[i];
+			button.ResetState();
 		}
 	}
 
@@ -79,16 +79,16 @@ public class UiTitle : BaseMonoBehaviour
 	private void SetupButton()
 	{
 		this.m_uiButton = new CommonButton[this.m_uiButtonObj.Length];
-		int num = 0;
+		int buttonIndex = 0;
 		GameObject[] uiButtonObj = this.m_uiButtonObj;
 		for (int i = 0; i < uiButtonObj.Length; i++)
 		{
-			GameObject gameObject = uiButtonObj[i];
-			this.m_uiButton[num] = gameObject.GetComponent<CommonButton>();
+			GameObject buttonObj = uiButtonObj[i];
+			this.m_uiButton[buttonIndex] = buttonObj.GetComponent<CommonButton>();
 			// Button sound is turned off here, since TitleMain plays its own start sound on a
 			// click.
-			this.m_uiButton[num].EnableSe = false;
-			num++;
+			this.m_uiButton[buttonIndex].EnableSe = false;
+			buttonIndex++;
 		}
 	}
 
