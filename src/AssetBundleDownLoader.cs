@@ -187,13 +187,7 @@ public class AssetBundleDownLoader : BaseMonoBehaviour {
                 return;
             }
 
-            m_result = 10000;
-            // 記録して終了処理へ
-
-            m_LoadDialog.StopConnecting();
-            m_LoadDialog.StopDownload();
-            OpenErrorDialogWindowDownload();
-            m_state = eState.ASSET_BUNDLE_ERROR;
+            EndWithDownloadError();
 
             Debug.LogError("Cannot DownLoad:" + i_url + ":" + i_retryCount);
             return;
@@ -203,6 +197,19 @@ public class AssetBundleDownLoader : BaseMonoBehaviour {
 
         StartCoroutine(i_retryCallback);
         Debug.LogWarning("RETRY:" + i_url + ":" + i_retryCount);
+    }
+
+    /// <summary>
+    /// Records the failure, closes the wait windows and shows the download error dialog.
+    /// </summary>
+    private void EndWithDownloadError() {
+        m_result = 10000;
+        // 記録して終了処理へ
+
+        m_LoadDialog.StopConnecting();
+        m_LoadDialog.StopDownload();
+        OpenErrorDialogWindowDownload();
+        m_state = eState.ASSET_BUNDLE_ERROR;
     }
 
     /// <summary>
@@ -470,11 +477,7 @@ public class AssetBundleDownLoader : BaseMonoBehaviour {
         if (!Save(www, fileName)) {
             m_nowDowonloadingCount--;
             www.Dispose();
-            m_result = 10000;
-            m_LoadDialog.StopConnecting();
-            m_LoadDialog.StopDownload();
-            OpenErrorDialogWindowDownload();
-            m_state = eState.ASSET_BUNDLE_ERROR;
+            EndWithDownloadError();
             yield break;
         }
         m_dlcCount++;
