@@ -868,7 +868,8 @@ public class DungeonBattleMain : BaseMonoBehaviour
 				m_uiBattle.EnablePlayerDeckButtonList(i_bEnable: true);
 				m_uiBattle.SetValidReactionEnemyDeckButtonList(i_bEnable: true);
 				bool isFeverEnabled = CheckEnabledFeverButton();
-				m_uiBattle.SetFeverButton(isFeverEnabled);
+				// As after the trade, the fever button is offered only while no rune is placed.
+				m_uiBattle.SetFeverButton(isFeverEnabled && m_battleDataManager.GetUserDeck().Count == 0);
 				m_uiBattle.GetUiBattleHistory().SetValidScroll(i_bScroll: true);
 				m_updatePlayer = UpdatePlayerTurnAct;
 			}

@@ -152,4 +152,33 @@ public class BattleTests : EngineTest
 		DungeonWorld.Step(BattleWorld.WaitsForRunes);
 		Assert.InRange(user.HpMax - user.Hp, 3 * 13, 3 * 16);
 	}
+
+	/// <summary>
+	/// After an all-hit turn the fever button is offered until a rune is placed; a pick of an empty
+	/// colour offers HP for runes, and declining it leaves the button hidden while runes are placed.
+	/// </summary>
+	[Fact]
+	public void Battle_DecliningTheRuneTradeKeepsFeverHiddenOnceARuneIsPlaced()
+	{
+		DungeonWorld.StartGame(i_floorTurn: 0, i_minEnemy: 1, i_maxEnemy: 1, i_monsterHp: 3000);
+		DungeonWorld.EnterDungeon();
+		BattleWorld.MeetEnemy();
+		UserData user = GameManager.instance.UserData;
+		DungeonWorld.Step(BattleWorld.WaitsForRunes);
+		foreach (int color in BattleWorld.Data.EnemyDeck.ToArray()) BattleWorld.PickRune(color);
+		DungeonWorld.Step(() => !BattleWorld.WaitsForRunes());
+		DungeonWorld.Step(BattleWorld.WaitsForRunes);
+		GameObject fever = GameObject.Find("DungeonMain").GetComponent<UiBattle>().GetFeverButtonObj();
+		Assert.True(fever.activeSelf);
+
+		BattleWorld.PickRune(1);
+		Assert.False(fever.activeSelf);
+		user.SubItemDungeon(AppUtil.GetRuneItemIdFromRuneColor(5), user.RuneDataArray[4].ItemInfo.HaveNum);
+		BattleWorld.PickRune(5);
+		DungeonWorld.ClickDialog("WindowSmall", "ButtonL");
+		DungeonWorld.Step(() => !DialogWindowManager.instance.IsOpen());
+		Assert.True(BattleWorld.WaitsForRunes());
+		Assert.False(fever.activeSelf);
+		Assert.Single(BattleWorld.Data.UserDeck);
+	}
 }
