@@ -163,7 +163,7 @@ public class UiDungeonSelect : UiHomeBase
 		// 装備を売って持ち数を空けてください
 		textData = new DialogWindow.TextData();
 		textData.ObjName = "Txt";
-		textData.Text = textMngr.GetTextData( "h_0103" ).m_text;
+		textData.Text = textMngr.GetTextData( "h_0314" ).m_text;
 		textDataList.Add( textData );
 
 		// オーブン開始
