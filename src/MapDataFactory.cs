@@ -1321,7 +1321,6 @@ public class MapDataFactory
 			// When the random search fails, a full scan in room order takes the first cell that
 			// fits.
 			ForceSearchPosition(ref x, ref y,m_roomSettings.DataList[settingType]);
-			return;
 		}
 
 		m_stairsData.Position.X = x;
@@ -1340,7 +1339,6 @@ public class MapDataFactory
 			// プレイヤーのは絶対作る
 			x = y = 0;
 			ForceSearchPosition(ref x, ref y,m_roomSettings.DataList[(int)RoomSettings.eType.PLAYER]);
-			return;
 		}
 
 		UserData user = ga.SingletonMono<GameManager>.instance.UserData;
@@ -1371,9 +1369,9 @@ public class MapDataFactory
 
 		bool isOk	= false;
 		int retryCount = i_settings.m_retryCount;	// ランダムで決定できない時の上限増値
-		// This only returns once some cell passes. A room that was rejected, or that failed
-		// retryCount tries, makes the outer loop draw a room again.
-		while(!isOk)
+		// A room that was rejected, or that failed retryCount tries, makes the outer loop draw a room
+		// again, up to retryCount rooms; then the search fails and the caller falls back or skips.
+		for(int roomTryCount = 0; !isOk && roomTryCount < retryCount; roomTryCount++)
 		{
 			int positionIndex = i_settings.m_isCheckRandomRoom ? UnityEngine.Random.Range(0,m_roomData.DataList.Count) : i_settings.m_roomIndex;
 
@@ -1990,7 +1988,6 @@ public class MapDataFactory
 				positionX = positionY = 0;
 
 				ForceSearchPosition(ref positionX, ref positionY, m_roomSettings.DataList[(int)RoomSettings.eType.NORMAL]);
-				return;
 			}	
 
 			_CreateEnemy(enemyId, enemyMoveType, positionX, positionY, true);
