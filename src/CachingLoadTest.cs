@@ -49,6 +49,11 @@ public class CachingLoadTest : MonoBehaviour
             }
 
             AssetBundle bundle = www.assetBundle;
+            // Data that is not an asset bundle gives no bundle; like an error, it ends the coroutine.
+            if (bundle == null)
+            {
+                throw new System.Exception("アセットバンドルを取得できませんでした:" + url);
+            }
 
             if(bundle != null)
             {
